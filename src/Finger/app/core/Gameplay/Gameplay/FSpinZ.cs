@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+public class FSpinZ : MonoBehaviour
+{
+    public float Amount = 0;
+
+
+
+    private void Update()
+    {
+        transform.Rotate(Vector3.forward * Time.deltaTime * Amount);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FAppInit: MonoBehaviour
+{
+	void Awake()
+	{
+		FApp.Init();
+	}
+}

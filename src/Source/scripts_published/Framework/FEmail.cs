@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FEmail {
+	static public bool SendWithImageAndLog(string recipient, string title, string body, string imageFilename, float jpgCompressionQuality, string logFilename, string sendMethod = null, string cancelMethod = null) {
+		return(false);
+	}
+}
