@@ -6,4 +6,9 @@ public class FAppInit: MonoBehaviour
 	{
 		FApp.Init();
 	}
+
+	void Start()
+	{
+		StartCoroutine(FApp.Init2());
+	}
 }

@@ -154,6 +154,7 @@ internal class FConfig
 	
 	public static bool LogFileOn { get; set; }
 	public static bool ResetAchievementsWithData { get; set; }
+	public static string NewsURL { get; set; }
 	
 	public static float GameTimeBetweenRatingRequests
 	{

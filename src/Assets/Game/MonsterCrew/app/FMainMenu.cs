@@ -87,6 +87,13 @@ public class FMainMenu : FScreen
 		jo.CallStatic("GoToBackground");
 	}
 
+	public void ButtonClearData ()
+	{
+		FApp.CurrentPlayerData.ClearAll ();
+		FApp.CurrentPlayerData.Load ();
+		this.TurnOn ();
+	}
+
 	public void ButtonMoreGames ()
 	{
 		FAdManager.ShowMoreGames ();

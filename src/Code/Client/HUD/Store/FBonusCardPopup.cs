@@ -120,6 +120,7 @@ public class FBonusCardPopup : MonoBehaviour
 		mUpgrade = u;
 		
 		NGUITools.SetActive(gameObject, true);
+		NGUITools.SetActive(BuyButton, true);
 		
 		string name = mUpgrade.VisibleName;
 		if (mUpgrade.HasUpgradeLevels())
@@ -231,6 +232,7 @@ public class FBonusCardPopup : MonoBehaviour
 		mIAPPack = p;
 		
 		NGUITools.SetActive(gameObject, true);
+		NGUITools.SetActive(BuyButton, true);
 		
 		Name.text = mIAPPack.VisibleName;
 		Text.text = mIAPPack.Details;

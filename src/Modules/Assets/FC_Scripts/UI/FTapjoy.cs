@@ -115,7 +115,7 @@ public class FTapjoy : MonoBehaviour
 				&& FApp.HUD.BonusCardScreen != null
 				&& FApp.HUD.BonusCardScreen.On)
 			{
-				FApp.HUD.BonusCardScreen.SyncTokens();
+				FApp.HUD.BonusCardScreen.SyncTokens(false);
 			}
 		}
 		

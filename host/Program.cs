@@ -1,0 +1,173 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+// The start: does Unity's part (prefabs, scenes, frames, input) and reads the user's commands, one a line.
+public static class Host
+{
+	public static void Main(string[] args)
+	{
+		string data = Environment.GetEnvironmentVariable("MONSTERCREW_DATA");
+		for (int i = 0; i + 1 < args.Length; i++)
+		{
+			if (args[i] == "--data")
+			{
+				data = args[i + 1];
+			}
+		}
+		Boot(data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MonsterCrew"));
+		string line;
+		while ((line = Console.ReadLine()) != null && Execute(line))
+		{
+		}
+	}
+
+	// Registers the prefabs and scenes, builds the boot scene "MainMenu" and runs a second of frames.
+	public static void Boot(string dataPath)
+	{
+		Application.persistentDataPath = dataPath;
+		MainMenuScene.Register();
+		Player.LoadScene("MainMenu");
+		Frames(60);
+	}
+
+	public static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Player.Frame();
+		}
+	}
+
+	// One command, then a frame; false on quit.
+	public static bool Execute(string line)
+	{
+		string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			return true;
+		}
+		string rest = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : string.Empty;
+		GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
+		switch (words[0])
+		{
+			case "quit":
+				return false;
+			case "frames":
+				Frames(int.Parse(words[1]) - 1);
+				break;
+			case "wait":
+				Frames(Mathf.CeilToInt(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.FrameTime) - 1);
+				break;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+				break;
+			case "show":
+				Show(words.Length > 1 ? target : null, words.Length > 1);
+				return true;
+			case "press":
+			case "slide":
+			case "type":
+			case "touch":
+				if (target == null)
+				{
+					Console.WriteLine("No active object '" + (words.Length > 1 ? words[1] : string.Empty) + "'.");
+					return true;
+				}
+				Act(words[0], target, words.Length > 2 ? words[2] : string.Empty);
+				break;
+			default:
+				Console.WriteLine("Commands: press OBJECT METHOD [ARG], slide OBJECT VALUE, type OBJECT TEXT, key NAME, touch OBJECT OTHER, frames N, wait SECONDS, show [OBJECT], quit");
+				return true;
+		}
+		Player.Frame();
+		return true;
+	}
+
+	static void Act(string command, GameObject target, string rest)
+	{
+		if (command == "press")
+		{
+			string[] parts = rest.Split(' ', 2);
+			target.SendMessage(parts[0], parts.Length > 1 ? Parse(parts[1]) : null);
+		}
+		else if (command == "slide")
+		{
+			target.GetComponent<UISlider>().sliderValue = float.Parse(rest, CultureInfo.InvariantCulture);
+			UIEventListener listener = target.GetComponent<UIEventListener>();
+			if (listener != null && listener.onPress != null)
+			{
+				listener.onPress(target, false);
+			}
+		}
+		else if (command == "type")
+		{
+			target.GetComponent<UILabel>().text = rest.Replace("\\n", "\n");
+		}
+		else
+		{
+			GameObject other = GameObject.Find(rest);
+			target.SendMessage("OnTriggerEnter", other == null ? null : other.collider, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	static object Parse(string arg)
+	{
+		int i;
+		float f;
+		if (int.TryParse(arg, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+		{
+			return i;
+		}
+		if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+		{
+			return f;
+		}
+		return arg;
+	}
+
+	// What the screen shows: each active label as "path: text", each active sprite as "path [sprite]".
+	static void Show(GameObject under, bool named)
+	{
+		if (named && under == null)
+		{
+			Console.WriteLine("No active object to show.");
+			return;
+		}
+		foreach (MonoBehaviour w in Resources.FindObjectsOfTypeAll(typeof(MonoBehaviour)))
+		{
+			if (!w.gameObject.activeInHierarchy || (under != null && !IsUnder(w.transform, under.transform)))
+			{
+				continue;
+			}
+			UILabel label = w as UILabel;
+			UISprite sprite = w as UISprite;
+			if (label != null)
+			{
+				Console.WriteLine(PathOf(w.transform) + ": " + label.text.Replace("\n", "\\n"));
+			}
+			else if (sprite != null)
+			{
+				Console.WriteLine(PathOf(w.transform) + " [" + sprite.spriteName + "]");
+			}
+		}
+	}
+
+	static bool IsUnder(Transform t, Transform root)
+	{
+		for (; t != null; t = t.parent)
+		{
+			if (t == root)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+// A kind of game object, recognised by a test on the object.
+public class FType
+{
+	public static readonly FType Unknown = new FType("Unknown", null);
+
+	protected string mName;
+	protected Predicate<GameObject> mTest;
+
+	public FType(string name, Predicate<GameObject> test)
+	{
+		mName = name;
+		mTest = test;
+	}
+
+	public string Name
+	{
+		get
+		{
+			return mName;
+		}
+	}
+
+	public bool Test(GameObject obj)
+	{
+		return mTest != null && mTest(obj);
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class FTypeManager
+{
+	protected static FType[] mTypes = new FType[]
+	{
+		new FType("Collectable", obj => obj.GetComponent<FCollectable>() != null),
+		new FType("Coin", obj => obj.GetComponent<FCollectableCoin>() != null),
+		new FType("LootSpawner", obj => obj.GetComponent<FSpawnByLootTable>() != null),
+	};
+
+	public static FType GetTypeByName(string name)
+	{
+		foreach (FType type in mTypes)
+		{
+			if (type.Name == name)
+			{
+				return type;
+			}
+		}
+		return FType.Unknown;
+	}
+
+	public static bool IsType(GameObject obj, FType type)
+	{
+		return obj != null && type.Test(obj);
+	}
+}

@@ -1,0 +1,58 @@
+using System.Xml;
+using UnityEngine;
+
+// One effect of a buff or a bonus card: <Effect Type="Speed" Value="1.5" Floor="true"/>.
+// Speed multiplies the hero's speed; Discount takes Value percent off the cost of cards.
+// Floor: the effect lasts for one floor only.
+public class FBuffEffect
+{
+	public enum Types
+	{
+		Speed,
+		Discount,
+	}
+
+	protected Types mType;
+	protected float mValue;
+	protected bool mFloor;
+
+	public Types Type
+	{
+		get
+		{
+			return mType;
+		}
+	}
+
+	public float Value
+	{
+		get
+		{
+			return mValue;
+		}
+	}
+
+	public bool Floor
+	{
+		get
+		{
+			return mFloor;
+		}
+	}
+
+	public bool ParseEffectNode(XmlElement root)
+	{
+		if (!FUtil.EnumTryParse(root.GetAttribute("Type"), ref mType))
+		{
+			Debug.LogError("Invalid effect type: '" + root.GetAttribute("Type") + "'.");
+			return false;
+		}
+		if (!float.TryParse(root.GetAttribute("Value"), out mValue))
+		{
+			Debug.LogError("Effect '" + mType + "' has no valid Value.");
+			return false;
+		}
+		bool.TryParse(root.GetAttribute("Floor"), out mFloor);
+		return true;
+	}
+}

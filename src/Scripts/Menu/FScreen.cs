@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class FScreen : FPanel
+{
+	public virtual void Update()
+	{
+	}
+}

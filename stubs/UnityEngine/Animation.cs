@@ -1,0 +1,86 @@
+// Stand-in for Unity's legacy Animation: named clips with a length, the state of the one playing and its time.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AnimationClip : Object
+	{
+		public float length;
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public float length;
+		public float time;
+		public float speed = 1;
+	}
+
+	public class Animation : Behaviour
+	{
+		public List<AnimationClip> clips = new List<AnimationClip>();
+		protected Dictionary<string, AnimationState> mStates = new Dictionary<string, AnimationState>();
+		protected AnimationState mPlaying;
+		protected float mStartTime;
+
+		public void AddClip(AnimationClip clip, string name)
+		{
+			clip.name = name;
+			clips.Add(clip);
+		}
+
+		public AnimationClip GetClip(string name)
+		{
+			return clips.Find(c => c.name == name);
+		}
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state;
+				if (!mStates.TryGetValue(name, out state))
+				{
+					AnimationClip clip = GetClip(name);
+					if (clip == null)
+					{
+						return null;
+					}
+					state = new AnimationState();
+					state.name = name;
+					state.length = clip.length;
+					mStates[name] = state;
+				}
+				return state;
+			}
+		}
+
+		public bool Play(string name)
+		{
+			AnimationState state = this[name];
+			if (state == null)
+			{
+				return false;
+			}
+			mPlaying = state;
+			state.time = 0;
+			mStartTime = Time.time;
+			return true;
+		}
+
+		public void Stop()
+		{
+			mPlaying = null;
+		}
+
+		public bool IsPlaying(string name)
+		{
+			return isPlaying && mPlaying.name == name;
+		}
+
+		public bool isPlaying
+		{
+			get { return mPlaying != null && (Time.time - mStartTime) * mPlaying.speed < mPlaying.length; }
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine and the game are one process-wide state: their tests run one at a time, on one booted game.
+[CollectionDefinition("Game", DisableParallelization = true)]
+public class GameCollection : ICollectionFixture<Game>
+{
+}
+
+public class Game
+{
+	public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "MonsterCrewTests-" + Guid.NewGuid().ToString("N"));
+
+	public Game()
+	{
+		Directory.CreateDirectory(DataPath);
+		Run(() => Host.Boot(DataPath));
+	}
+
+	// Runs host commands as a user types them; returns what they printed.
+	public static string Run(params string[] commands)
+	{
+		return Run(() =>
+		{
+			foreach (string c in commands)
+			{
+				Host.Execute(c);
+			}
+		});
+	}
+
+	public static string Run(Action action)
+	{
+		TextWriter saved = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(saved);
+		}
+		return output.ToString();
+	}
+}
