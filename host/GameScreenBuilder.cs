@@ -10,8 +10,7 @@ public static class GameScreenBuilder
 		FGameScreen gs = B.Add<FGameScreen>(hudRoot, "GameScreen", false);
 		GameObject root = gs.gameObject;
 		GameObject pause = Button(root, "ButtonPause", "||");
-		gs.CountdownText = B.Label(root, "Countdown");
-		NGUITools.SetActive(gs.CountdownText.gameObject, false);
+		gs.CountdownText = B.Add<UILabel>(root, "Countdown", false);
 
 		FButtonBar bar = B.Add<FButtonBar>(root, "ButtonBar", false);
 		GameObject b = bar.gameObject;

@@ -36,6 +36,15 @@ public class FHUD : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
+	// Back in the main menu scene from a level: the menu replaces the game's screens.
+	void OnLevelWasLoaded(int level)
+	{
+		if (Application.loadedLevelName == "MainMenu" && TopScreen != null)
+		{
+			AddScreen(MainMenu, true);
+		}
+	}
+
 	public void AppInitComplete()
 	{
 		StartCoroutine(StartScreens());

@@ -111,6 +111,10 @@ public class FWorld : MonoBehaviour
 	{
 		FApp.World = this;
 		mLevelRandom = new FRandom(FApp.NextLevelSeed);
+		if (FApp.FloorDescriptionManager == null)
+		{
+			FApp.FloorDescriptionManager = FFloorDescriptionManager.CreateFromXmlFile("Floors");
+		}
 	}
 
 	void OnDestroy()
@@ -123,10 +127,6 @@ public class FWorld : MonoBehaviour
 
 	void Start()
 	{
-		if (FApp.FloorDescriptionManager == null)
-		{
-			FApp.FloorDescriptionManager = FFloorDescriptionManager.CreateFromXmlFile("Floors");
-		}
 		if (!FApp.RoomsLoaded)
 		{
 			Debug.LogError("No rooms to build the level from.");
