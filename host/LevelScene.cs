@@ -117,9 +117,6 @@ public static class LevelScene
 			visibility.Targets = new GameObject[] { trail.gameObject };
 			return room;
 		});
-
-		// the rooms are loaded with the app, before the first load screen (FGetTipText shows a tip once they are)
-		FApp.FloorDescriptionManager = FFloorDescriptionManager.CreateFromXmlFile("Floors");
 	}
 
 	public static void Build()

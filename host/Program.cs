@@ -108,7 +108,12 @@ public static class Host
 		else
 		{
 			GameObject other = GameObject.Find(rest);
-			target.SendMessage("OnTriggerEnter", other == null ? null : other.collider, SendMessageOptions.DontRequireReceiver);
+			if (other == null || other.collider == null)
+			{
+				Console.WriteLine("No active object '" + rest + "' with a collider.");
+				return;
+			}
+			target.SendMessage("OnTriggerEnter", other.collider, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

@@ -373,6 +373,7 @@ public class FApp
 		QuestManager = FQuestManager.CreateFromXmlFile("Quests");
 		yield return null;
 		LootTableManager = FLootTableManager.CreateFromXmlFile("Loot");
+		FloorDescriptionManager = FFloorDescriptionManager.CreateFromXmlFile("Floors");
 		yield return null;
 		UpgradeManager = FUpgradeManager.CreateFromXmlFile("Upgrades");
 		BuffManager = FBuffManager.CreateFromXmlFile("Buffs");

@@ -111,10 +111,6 @@ public class FWorld : MonoBehaviour
 	{
 		FApp.World = this;
 		mLevelRandom = new FRandom(FApp.NextLevelSeed);
-		if (FApp.FloorDescriptionManager == null)
-		{
-			FApp.FloorDescriptionManager = FFloorDescriptionManager.CreateFromXmlFile("Floors");
-		}
 	}
 
 	void OnDestroy()
@@ -147,7 +143,7 @@ public class FWorld : MonoBehaviour
 			Debug.LogError("Unknown hero prefab: " + heroName);
 			return;
 		}
-		GameObject hero = Instantiate(heroPrefab, new Vector3(1, 0, 0), Quaternion.identity) as GameObject;
+		GameObject hero = Instantiate(heroPrefab, ElevatorLeft.transform.position + Vector3.right, Quaternion.identity) as GameObject;
 		mHero = hero.GetComponent<FHero>();
 		FApp.Camera.FocusObject = hero;
 		mActive = true;
