@@ -19,6 +19,24 @@ public class Game
 		Run(() => Host.Boot(DataPath));
 	}
 
+	// Back to the main menu with no popup open and no game running; the error log emptied.
+	public static void ToMainMenu()
+	{
+		if (FApp.World != null)
+		{
+			FApp.LoadLevel("MainMenu");
+			Host.Frames(2);
+		}
+		FHUD hud = FApp.HUD;
+		foreach (Component popup in new Component[] { hud.OkPanel, hud.POPPanel, hud.WaitPanel, hud.RestorePurchasesPanel, hud.CreditsPanel, hud.AboutPanel, hud.NewsPanel, hud.DebugFileEditor, hud.BonusCardScreen.BonusPopup })
+		{
+			popup.gameObject.SetActive(false);
+		}
+		hud.AddScreen(hud.MainMenu, true);
+		Host.Frames(2);
+		Player.Errors.Clear();
+	}
+
 	// Runs host commands as a user types them; returns what they printed.
 	public static string Run(params string[] commands)
 	{
