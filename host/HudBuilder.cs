@@ -11,6 +11,9 @@ public static class HudBuilder
 
 		FMainMenu mm = B.Add<FMainMenu>(root, "MainMenu", false);
 		GameObject g = mm.gameObject;
+		mm.Background = StoryImage(g, "Background", "MainMenu/Background", "Background01");
+		mm.FrankFanClub = StoryImage(g, "FrankFanClub", "MainMenu/FrankFanClub", "FrankFanClub01");
+		mm.Logo = StoryImage(g, "Logo", "MainMenu/Logo", "Logo01");
 		mm.CurrentQuest = B.Label(g, "CurrentQuest");
 		mm.FacebookButtonLabel = B.Label(B.Obj("ButtonFacebook", g), "Label");
 		mm.StoreNotif = B.Obj("StoreNotif", g);
@@ -118,12 +121,13 @@ public static class HudBuilder
 		bp.Card = GridItem(d, "Card");
 		bp.Name = B.Label(d, "Name");
 		bp.Text = B.Label(d, "Text");
-		bp.CurrencyIcon = B.Sprite(d, "CurrencyIcon");
-		bp.CurrencyCost = B.Label(d, "CurrencyCost");
-		bp.CenteredCurrencyCost = B.Label(d, "CenteredCurrencyCost");
 		bp.UpgradeText = B.Label(d, "UpgradeText");
 		bp.LockedText = B.Label(d, "LockedText");
+		// The price is on the Buy button: hidden with it for a card that can't be bought.
 		bp.BuyButton = Button(d, "ButtonBuy");
+		bp.CurrencyIcon = B.Sprite(bp.BuyButton, "CurrencyIcon");
+		bp.CurrencyCost = B.Label(bp.BuyButton, "CurrencyCost");
+		bp.CenteredCurrencyCost = B.Label(bp.BuyButton, "CenteredCurrencyCost");
 		bp.Spinner = B.Sprite(d, "Spinner", "Spinner").gameObject;
 		Buttons(d, "ButtonCancel");
 		bs.BonusPopup = bp;
@@ -141,6 +145,16 @@ public static class HudBuilder
 		c.Count = B.Label(g, "Count");
 		c.Locked = B.Sprite(g, "Locked", "Lock").gameObject;
 		return c;
+	}
+
+	// Loads ImageDirectory/<resolution mode>/<one of RandomImageNames> into its UITexture child.
+	static FStoryImagePanel StoryImage(GameObject parent, string name, string directory, string image)
+	{
+		FStoryImagePanel p = B.Add<FStoryImagePanel>(parent, name);
+		p.ImageDirectory = directory;
+		p.RandomImageNames = new string[] { image };
+		B.Add<UITexture>(p.gameObject, "Image");
+		return p;
 	}
 
 	static GameObject StatGridItem()

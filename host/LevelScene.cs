@@ -47,7 +47,11 @@ public static class LevelScene
 
 		Player.RegisterPrefab("Prefabs/Rooms/RoomStart", () =>
 		{
+			// a crate to stomp at the start and two torches, both in view at first
 			GameObject room = Room("RoomStart");
+			Crate(room, -9);
+			Torch(room, -8);
+			Torch(room, 8);
 			string[] items = { "Token", "Health", "Buff", "Key", "Time", "TreasureChest" };
 			for (int i = 0; i < items.Length; ++i)
 			{
@@ -61,20 +65,12 @@ public static class LevelScene
 		Player.RegisterPrefab("Prefabs/Rooms/RoomCoins", () =>
 		{
 			GameObject room = Room("RoomCoins");
-			FStompAffected crate = B.Add<FStompAffected>(room, "Crate");
-			At(crate.gameObject, 9, 0.5f).AddComponent<MeshRenderer>();
-			Clip(crate.gameObject, "Burst", 0.5f);
-			crate.StompAnimName = "Burst";
-			crate.StompSoundSetName = "Stomp";
-			crate.LootTableName = "StompLoot";
-			crate.GibInfo.LootTableName = "GibLoot";
-			crate.GibInfo.GibCenterOffset = new Vector3(0, 1, 0);
 
 			// collecting the three coins bursts the crate
 			FGameplayEventAggregator bonus = B.Add<FGameplayEventAggregator>(room, "CoinBonus");
 			bonus.TriggerMode = FGameplayEventAggregator.TriggerModes.Collect;
 			bonus.CompleteCount = 3;
-			bonus.Recipient = crate.gameObject;
+			bonus.Recipient = Crate(room, 9);
 			bonus.RecipientMethod = "StompNearby";
 			bonus.Objects = new GameObject[] { Coin(room, -2, 1), Coin(room, 0, 1), Coin(room, 6, 4) };
 
@@ -90,9 +86,7 @@ public static class LevelScene
 			GameObject spikes = At(B.Obj("Spikes", room), 0, 0.5f);
 			spikes.AddComponent<MeshRenderer>();
 			spikes.AddComponent<BoxCollider>().isTrigger = true;
-			GameObject torch = At(B.Obj("Torch", room), -8, 4);
-			torch.AddComponent<MeshRenderer>();
-			torch.AddComponent<FExistSound>().SoundSetName = "TorchExist";
+			Torch(room, -8);
 			return room;
 		});
 
@@ -198,6 +192,27 @@ public static class LevelScene
 		part.transform.localPosition = position;
 		part.AddComponent<FPlatformEditor>().Type = type;
 		part.AddComponent<BoxCollider>().size = size;
+	}
+
+	// stomped, it bursts into gibs and coins that fly to the hero
+	static GameObject Crate(GameObject room, float x)
+	{
+		FStompAffected crate = B.Add<FStompAffected>(room, "Crate");
+		At(crate.gameObject, x, 0.5f).AddComponent<MeshRenderer>();
+		Clip(crate.gameObject, "Burst", 0.5f);
+		crate.StompAnimName = "Burst";
+		crate.StompSoundSetName = "Stomp";
+		crate.LootTableName = "StompLoot";
+		crate.GibInfo.LootTableName = "GibLoot";
+		crate.GibInfo.GibCenterOffset = new Vector3(0, 1, 0);
+		return crate.gameObject;
+	}
+
+	static void Torch(GameObject room, float x)
+	{
+		GameObject torch = At(B.Obj("Torch", room), x, 4);
+		torch.AddComponent<MeshRenderer>();
+		torch.AddComponent<FExistSound>().SoundSetName = "TorchExist";
 	}
 
 	static GameObject Coin(GameObject room, float x, float y)

@@ -24,7 +24,7 @@ public class Game
 	{
 		if (FApp.World != null)
 		{
-			FApp.LoadLevel("MainMenu");
+			FApp.HUD.GameScreen.ButtonMainMenu();
 			Host.Frames(2);
 		}
 		FHUD hud = FApp.HUD;

@@ -154,11 +154,14 @@ namespace UnityEngine
 
 		public static void DestroyImmediate(Object o)
 		{
-			if (o == null)
+			if (o is GameObject || o is Component)
 			{
-				return;
+				Player.DestroyNow(o);
 			}
-			Player.DestroyNow(o);
+			else
+			{
+				Destroy(o);
+			}
 		}
 
 		public static void DontDestroyOnLoad(Object o)

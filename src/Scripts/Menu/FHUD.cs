@@ -66,7 +66,7 @@ public class FHUD : MonoBehaviour
 	}
 
 	// removeOthers: turn off and drop every screen first; hideTop: turn the top off until this one is removed, else it stays on beneath.
-	public void AddScreen(FScreen screen, bool removeOthers, bool hideTop = false)
+	public void AddScreen(FScreen screen, bool removeOthers, bool hideTop = true)
 	{
 		PushScreen(screen, removeOthers, hideTop);
 		screen.TurnOn();

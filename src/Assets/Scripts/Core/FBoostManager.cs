@@ -43,11 +43,4 @@ public class FBoostManager
 		}
 		return success;
 	}
-
-	public FBoost GetBoost(string name)
-	{
-		FBoost boost = null;
-		Boosts.TryGetValue(name, out boost);
-		return boost;
-	}
 }

@@ -158,6 +158,7 @@ public class FMainMenu : FScreen
 
 		if (this.FrankFanClub != null) {
 			if (FApp.CurrentPlayerData.FrankFanClub && !this.FrankFanClub.ImageLoaded) {
+				NGUITools.SetActive(this.FrankFanClub.gameObject, true);
 				this.FrankFanClub.LoadRandomImage ();
 			}
 			else {

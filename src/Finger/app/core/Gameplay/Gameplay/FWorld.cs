@@ -15,6 +15,7 @@ public class FWorld : MonoBehaviour
 
 	protected FHero mHero;
 	protected FRandom mLevelRandom;
+	protected int mSeed;
 	protected List<FFloor> mFloors = new List<FFloor>();
 	protected int mUpdateNumber;
 	protected int mFloorBeingGenerated;
@@ -107,10 +108,12 @@ public class FWorld : MonoBehaviour
 		}
 	}
 
+	// a level of NextLevelSeed, or of a new seed when it is -1
 	void Awake()
 	{
 		FApp.World = this;
-		mLevelRandom = new FRandom(FApp.NextLevelSeed);
+		mSeed = FApp.NextLevelSeed >= 0 ? FApp.NextLevelSeed : FApp.Random.RangeInt(0, int.MaxValue - 1);
+		mLevelRandom = new FRandom(mSeed);
 	}
 
 	void OnDestroy()
@@ -118,6 +121,7 @@ public class FWorld : MonoBehaviour
 		if (FApp.World == this)
 		{
 			FApp.World = null;
+			FApp.SoundManager.FadeOutAmbientBed(1);
 		}
 	}
 
@@ -147,11 +151,10 @@ public class FWorld : MonoBehaviour
 		mHero = hero.GetComponent<FHero>();
 		FApp.Camera.FocusObject = hero;
 		mActive = true;
-		Log("Level started with seed " + FApp.NextLevelSeed + ", hero " + hero.name);
+		Log("Level started with seed " + mSeed + ", hero " + hero.name);
 
 		if (FApp.HUD != null)
 		{
-			FApp.HUD.RemoveScreen(FApp.HUD.LoadScreen);
 			FApp.HUD.AddScreen(FApp.HUD.GameScreen, true);
 		}
 		FApp.SoundManager.PlayMusic("LevelTheme");

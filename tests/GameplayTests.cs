@@ -1,0 +1,450 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using UnityEngine;
+using Xunit;
+using Prefs = PreviewLabs.PlayerPrefs;
+
+[Collection("Game")]
+public class GameplayTests
+{
+	static FPlayerData Data => FApp.CurrentPlayerData;
+	static FHero Hero => FApp.Hero;
+	static float X => Hero.transform.position.x;
+
+	// A game of a new player in a data folder of its own (test gets what Play showed), left by the game's Main Menu; the saved player is loaded back after.
+	static void Play(Action<string> test)
+	{
+		Game.ToMainMenu();
+		Data.Save();
+		string path = Application.persistentDataPath;
+		Application.persistentDataPath = Path.Combine(path, "game");
+		Directory.CreateDirectory(Application.persistentDataPath);
+		File.Delete(Prefs.GetFilename());
+		try
+		{
+			Data.Load();
+			test(Game.Run("press MainMenu ButtonPlay", "show LoadScreen", "frames 3"));
+			Assert.Empty(Player.Errors);
+		}
+		finally
+		{
+			if (FApp.World != null)
+			{
+				FApp.HUD.GameScreen.ButtonMainMenu();
+				Host.Frames(1);
+			}
+			Application.persistentDataPath = path;
+			Data.Load();
+			Game.ToMainMenu();
+		}
+	}
+
+	static string Die()
+	{
+		return Game.Run("touch Frank(Clone) Spikes", "touch Frank(Clone) Spikes", "touch Frank(Clone) Spikes", "frames 2", "show ButtonBar");
+	}
+
+	// What the game logged since the level started.
+	static string Log()
+	{
+		string log = FApp.ReadLog();
+		return log.Substring(log.LastIndexOf("Level started"));
+	}
+
+	static int Seconds()
+	{
+		return (int)TimeSpan.Parse("0:" + FApp.World.GetGameTimeString()).TotalSeconds;
+	}
+
+	static int Count(string name)
+	{
+		return Resources.FindObjectsOfTypeAll(typeof(Transform)).Count(t => t.name == name && ((Transform)t).gameObject.activeInHierarchy);
+	}
+
+	// The playing sources of a clip.
+	static AudioSource[] Sounds(string clip)
+	{
+		return Resources.FindObjectsOfTypeAll(typeof(AudioSource)).Cast<AudioSource>().Where(a => a.isPlaying && a.clip.name == clip).ToArray();
+	}
+
+	static AudioSource Sound(string clip)
+	{
+		return Sounds(clip).FirstOrDefault();
+	}
+
+	[Fact]
+	public void LevelBuildsRoomsWithLootAndFollowsTheHero()
+	{
+		Play(load =>
+		{
+			Assert.Matches("LoadScreen/Tip: \\w", load);
+			Assert.Equal(4, FApp.World.Floors.Count);
+			foreach (string part in new[] { "Floor/Ground", "Wall/BackWall", "Ledge/Ledge" })
+			{
+				Assert.NotNull(GameObject.Find("Floor0/RoomStart(Clone)/" + part));
+			}
+			int loot = 0;
+			foreach (FSpawnByLootTable spawner in FApp.World.GetFloor(0).GetComponentsInChildren<FSpawnByLootTable>(true))
+			{
+				Assert.False(spawner.gameObject.activeSelf);
+				foreach (Transform t in spawner.transform.parent)
+				{
+					if (t.name.EndsWith("(Clone)") && t.GetComponent<FCollectable>() != null)
+					{
+						GameObject target = spawner.Targets.Single(g => g.transform.position + (g.GetComponent<FLootTargetInfo>()?.GetOffset() ?? Vector3.zero) == t.position);
+						FLootTargetInfo info = target.GetComponent<FLootTargetInfo>();
+						Assert.True(info == null || info.AllowedPrefabs.Contains(t.name.Replace("(Clone)", "")));
+						loot++;
+					}
+				}
+			}
+			Assert.True(loot > 0);
+			float x = X;
+			Game.Run("frames 120");
+			Assert.Equal(x + 12, X, 1);
+			Vector3 camera = FApp.Camera.transform.position;
+			Assert.InRange(camera.x - X, 1, 5);
+			Assert.Equal(3, camera.y, 1);
+			Assert.Equal(new Vector3(X, 0, 1.95f), GameObject.Find("Frank(Clone)/BlobShadow").transform.position);
+		});
+	}
+
+	[Fact]
+	public void PauseAndDeathBarsShowTheRun()
+	{
+		Play(_ =>
+		{
+			string paused = Game.Run("press Frank(Clone) Stomp", "press GameScreen ButtonPause", "show GameScreen");
+			Assert.Contains("PauseText: Game Paused on Floor 1", paused);
+			Assert.Contains("NukeProgressText: Bomb Power at 10%", paused);
+			float x = X;
+			Assert.Contains("Title: Your game is still alive!", Game.Run("frames 30", "press ButtonBar ButtonMainMenu", "show OkPanel"));
+			Assert.Equal(x, X);
+			Game.Run("press OkPanel ButtonCancel", "press GameScreen ButtonPause", "wait 4");
+			Assert.True(X > x);
+			string dead = Die();
+			Assert.Contains("DeathText: Game Over", dead);
+			Assert.Matches("DeathStatFloor: Flr 1\\.\\d\\d\\n", dead);
+			Assert.Contains("DeathStatCoins: " + Hero.Coins + "\n", dead);
+			Assert.Contains("DeathStatDistance: " + Mathf.FloorToInt(Hero.HorizontalDistanceTravelled) + " m", dead);
+			Assert.Contains("DeathStatTime: 0:01", dead);
+			Game.Run("press ExtraLifeBar ButtonStore");
+			Assert.True(FApp.HUD.BonusCardScreen.On);
+			FWorld world = FApp.World;
+			int coins = Hero.Coins;
+			Assert.True(coins > 0);
+			Game.Run("press BonusCardScreen ButtonBack", "press ExtraLifeBar ButtonPlayAgain", "frames 3");
+			Assert.NotSame(world, FApp.World);
+			Assert.Equal(coins, Data.Coins);
+		});
+	}
+
+	[Fact]
+	public void ExtraLifeContinuesOncePerGameAndIsSoldForTokens()
+	{
+		Play(_ =>
+		{
+			Die();
+			Assert.Contains("[java] com.dordelin.monstercrew.MonsterCrewApplication.TwitterShowTweetDialog(I just reached Floor 1.", Game.Run("press ExtraLifeBar BragToTwitterButton"));
+			Assert.Contains("Title: You need an Extra Life Zap", Game.Run("press ExtraLifeBar ButtonContinue", "show OkPanel"));
+			Game.Run("press OkPanel ButtonOk");
+			Assert.True(FApp.HUD.BonusCardScreen.On);
+			Data.Tokens = 7;
+			string pop = Game.Run("press BonusCardScreen ButtonBack", "press ExtraLifeBar ButtonContinue", "show POPPanel");
+			Assert.Contains("POPPanel/BuyText: Buy an Extra Life Zap.", pop);
+			Assert.Contains("POPPanel/CurrencyCost: 5", pop);
+			float x = X;
+			Game.Run("press POPPanel ButtonBuy", "wait 4");
+			Assert.Equal(2, Data.Tokens);
+			Assert.Equal(0, Data.ExtraLives);
+			Assert.True(X > x);
+			Data.ExtraLives = 1;
+			Die();
+			Game.Run("press ExtraLifeBar ButtonContinue", "wait 4");
+			Assert.Equal(1, Data.ExtraLives);
+			Assert.False(FApp.World.Active);
+			Assert.Contains("Hero resurrected, 0 extra lives left", Log());
+			Assert.Contains("Game over (Death)", Log());
+		});
+	}
+
+	[Fact]
+	public void CollectablesPayTheHero()
+	{
+		Play(_ =>
+		{
+			Game.Run("frames 120", "touch Collector TrailPiece0", "touch Collector TrailPiece1", "touch Collector TrailPiece2", "touch Collector TrailPiece3", "touch Collector TrailPiece4", "frames 60");
+			Assert.Equal(25, Hero.Coins);
+			Assert.Contains("Treasure trail complete", Log());
+			FCollectableCoin token = GameObject.Find("TokenSpawner/Token(Clone)").GetComponent<FCollectableCoin>();
+			token.CoinAmount = 2;
+			token.PiggyBankAmount = 5;
+			token.ExtraLifeAmount = 1;
+			int time = Seconds();
+			Game.Run("touch Collector TokenSpawner/Token(Clone)", "touch Collector BuffSpawner/Buff(Clone)", "touch Collector KeySpawner/Key(Clone)", "touch Collector TimeSpawner/Time(Clone)", "frames 40");
+			Assert.Equal(new[] { 27, 5, 1, 1 }, new[] { Hero.Coins, Hero.PiggyBankCoins, Data.Tokens, Data.ExtraLives });
+			Assert.Equal(9, Hero.Speed);
+			Assert.InRange(Seconds() - time, 10, 11);
+			Assert.Null(GameObject.Find("KeySpawner/Key(Clone)"));
+			Game.Run("touch Frank(Clone) Spikes", "touch Frank(Clone) Spikes", "touch Collector HealthSpawner/Health(Clone)", "frames 60", "touch Frank(Clone) Spikes", "frames 2");
+			Assert.True(FApp.World.Active);
+
+			// the chest's loot flies out on parabolas, then to the hero
+			Game.Run("touch Collector TreasureChestSpawner/TreasureChest(Clone)", "frames 10");
+			GameObject loot = GameObject.Find("TreasureChestLoot0");
+			Assert.True(loot.transform.position.y > 1.5f);
+			Assert.False(loot.GetComponent<FCollectable>().IsCollectable);
+			int count = Enumerable.Range(0, 5).Count(i => GameObject.Find("TreasureChestLoot" + i) != null);
+			Game.Run("frames 180");
+			Assert.Equal(28 + count, Hero.Coins + Data.Tokens);
+			Assert.Null(GameObject.Find("TreasureChestLoot0"));
+
+			// a coin behind the floor above is out of sight
+			GameObject high = FObjectManager.GetObject("Coin", false, Hero.transform.position + new Vector3(0, 13, 0));
+			high.name = "High";
+			int coins = Hero.Coins;
+			Game.Run("touch Collector High", "frames 10");
+			Assert.Equal(coins, Hero.Coins);
+
+			// the three bonus coins burst the crate
+			Game.Run("touch Collector Coin", "frames 60", "touch Collector Coin", "frames 60", "touch Collector Coin", "frames 60");
+			Assert.True(Count("Gib(Clone)") > 0);
+		});
+		Play(_ =>
+		{
+			Assert.Null(GameObject.Find("TrailPiece0"));
+			Game.Run("frames 310");
+			Assert.Contains("Treasure trail missed", Log());
+			Assert.Equal(new[] { 0, 1 }, new[] { Count("TrailPiece0"), Count("TrailPiece4") });
+			Game.Run("frames 60");
+			Assert.Equal(0, Count("TrailPiece0") + Count("TrailPiece1") + Count("TrailPiece2") + Count("TrailPiece3") + Count("TrailPiece4"));
+		});
+	}
+
+	[Fact]
+	public void StompBurstsTheCrateIntoGibsAndMagnetCoins()
+	{
+		Play(_ =>
+		{
+			GameObject magnet = FObjectManager.GetObject("CoinAutoMagnet");
+			Assert.Null(magnet.collider);
+			Assert.True(magnet.GetComponent<FCollectable>().AutoMagnetMode);
+			Assert.False(magnet.GetComponent<FParabolicMotion>().InitOnStart);
+			UnityEngine.Object.Destroy(magnet);
+			Assert.Equal(GameObject.Find("TokenSpawner").transform.position, GameObject.Find("TokenSpawner/Token(Clone)").transform.position);
+			Game.Run("press Frank(Clone) Stomp");
+			int flying = Count("CoinAutoMagnet(Clone)");
+			Assert.InRange(flying, 1, 3);
+			Game.Run("frames 120");
+			Assert.InRange(Count("Gib(Clone)"), 6, 10);
+			Assert.Equal(flying, Hero.Coins);
+		});
+	}
+
+	[Fact]
+	public void GibQueueSpawnsTwoAFrameAndDropsLateOnes()
+	{
+		Play(_ =>
+		{
+			GameObject gib = (GameObject)Resources.Load("Prefabs/Gibs/Gib");
+			for (int i = 0; i < 40; i++)
+			{
+				FGibManager.Spawn(gib, Vector3.zero, Vector3.zero, 1, 1, 0);
+			}
+			Assert.Equal(2, Count("Gib(Clone)"));
+			Game.Run("frames 1");
+			Assert.Equal(2, Count("Gib(Clone)"));
+			Game.Run("frames 1");
+			Assert.Equal(4, Count("Gib(Clone)"));
+
+			// what waited more than a quarter second is dropped
+			Game.Run("frames 30");
+			Assert.Equal(32, Count("Gib(Clone)"));
+		});
+	}
+
+	[Fact]
+	public void SoundsFollowTheGame()
+	{
+		Play(_ =>
+		{
+			FExistSound[] torches = GameObject.Find("Floor0/RoomStart(Clone)").GetComponentsInChildren<FExistSound>();
+			Game.Run("frames 200");
+			Assert.Equal(0.5f, Sound("AmbientLevel").volume);
+			Assert.False(torches[0].renderer.isVisible);
+			Assert.True(torches[1].renderer.isVisible);
+			Assert.NotNull(Sound("TorchExist"));
+			Assert.Equal(0.5f, Sound("LevelTheme").volume);
+			Game.Run("frames 120");
+			Assert.Null(Sound("TorchExist"));
+
+			// the pause theme comes in as the level theme fades out
+			Game.Run("press GameScreen ButtonPause", "frames 30");
+			Assert.InRange(Sound("LevelTheme").volume, 0.01f, 0.45f);
+			Assert.Null(Sound("PauseTheme"));
+			Game.Run("frames 60");
+			Assert.Null(Sound("LevelTheme"));
+			Game.Run("press ButtonBar ButtonOptions", "slide EffectVolume 0.4", "slide MusicVolume 0.2");
+			Assert.Equal(0.2f, Sound("AmbientLevel").volume, 3);
+			Assert.Equal(0.2f, Sound("PauseTheme").volume, 3);
+			Game.Run("press OptionScreen ButtonBack", "press ButtonBar ButtonMainMenu", "press OkPanel ButtonOk", "wait 1.5");
+			Assert.Null(FApp.World);
+			Assert.Null(Sound("AmbientLevel"));
+		});
+	}
+
+	[Fact]
+	public void SmallComponentsDoTheirPart()
+	{
+		Play(_ =>
+		{
+			Transform fan = GameObject.Find("Floor0/RoomCoins(Clone)/Fan").transform;
+			Quaternion spin = fan.rotation;
+			GameObject bits = new GameObject("Bits");
+			AnimationClip clip = new AnimationClip();
+			clip.length = 2;
+			bits.AddComponent<Animation>().AddClip(clip, "Open");
+			FFixAnimTime fix = bits.AddComponent<FFixAnimTime>();
+			fix.AnimName = "Open";
+			fix.AnimTime = 0.4f;
+			bits.AddComponent<FFPSGraph>();
+			Assert.Null(GameObject.Find("TrailPiece0"));
+			Game.Run("frames 120");
+			Assert.NotNull(GameObject.Find("TrailPiece0"));
+			Assert.Equal(1, Mathf.Abs((Quaternion.Inverse(spin) * fan.rotation).z), 3);
+			Assert.True(bits.animation.IsPlaying("Open"));
+			Assert.Equal(0.4f, bits.animation["Open"].time);
+			Assert.NotNull(bits.GetComponent<LineRenderer>());
+			Assert.InRange(Vector3.Distance(FApp.Camera.transform.position, FApp.Listener.transform.position), 0, 0.2f);
+		});
+
+		FSimpleSpriteAnim sprite = ScriptableObject.CreateInstance<FSimpleSpriteAnim>();
+		sprite.Atlas = new Material();
+		sprite.Atlas.mainTexture = new Texture2D(128, 64);
+		sprite.NumFrames = 8;
+		sprite.FramesPerSecond = 16;
+		sprite.UpdateInfo();
+		Assert.Equal(0.5f, sprite.TotalTime);
+		Assert.Equal(0.25f, sprite.GetWrappedTime(0.75f));
+		Assert.Equal(2, sprite.GetFrameForWrappedTime(0.125f));
+		Assert.Equal(new Vector2(0.25f, 0), sprite.GetMesh(5).uv[0]);
+
+		// the atlas and its split texture of the screen's width
+		FAtlasSelector boot = GameObject.Find("AtlasSelector").GetComponent<FAtlasSelector>();
+		int width = Screen.width;
+		try
+		{
+			foreach ((int w, string mode, int size) in new[] { (320, "SD", 1), (800, "HD", 2), (width, "HD2", 4) })
+			{
+				Screen.width = w;
+				UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(boot.gameObject));
+				Assert.Equal(mode, FApp.ResolutionMode.ToString());
+				Assert.Same(((GameObject)Resources.Load("UI/" + mode + "/GameAtlas")).GetComponent<UIAtlas>(), boot.ReferenceAtlasGame.replacement);
+				Assert.Same(((GameObject)Resources.Load("UI/" + mode + "/GameFont")).GetComponent<UIFont>(), boot.ReferenceFontGame.replacement);
+				Texture2D texture = (Texture2D)boot.ReferenceAtlasGame.spriteMaterial.mainTexture;
+				Assert.Equal(size, texture.width);
+				Assert.Equal(128, texture.GetPixels32()[0].a);
+			}
+		}
+		finally
+		{
+			Screen.width = width;
+		}
+	}
+
+	[Fact]
+	public void RestrictedLootTargetsTakeOnlyWhatTheyAllow()
+	{
+		FLootTableManager saved = FApp.LootTableManager;
+		Play(_ =>
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<LootTables><LootTable Name='Mix' Count='40'><Entry Prefab='Coin'/><Entry Prefab='Token'/></LootTable></LootTables>");
+			FApp.LootTableManager = new FLootTableManager();
+			FApp.LootTableManager.LoadXml(doc.DocumentElement);
+			GameObject room = new GameObject("LootRoom");
+			FSpawnByLootTable spawner = Build.Add<FSpawnByLootTable>(room, "Loot");
+			spawner.LootTableName = "Mix";
+			spawner.Targets = new GameObject[4];
+			for (int i = 0; i < 4; i++)
+			{
+				spawner.Targets[i] = Build.Obj("Target" + i, room);
+				spawner.Targets[i].transform.position = new Vector3(i, 0, 0);
+			}
+			FLootTargetInfo tokens = spawner.Targets[1].AddComponent<FLootTargetInfo>();
+			tokens.AllowedPrefabs = new[] { "Token" };
+			tokens.Offset = Vector3.up;
+			spawner.Targets[3].AddComponent<FLootTargetInfo>().AllowedPrefabs = new[] { "Health" };
+			spawner.OnRoomInstantiated();
+			Game.Run("frames 1");
+			FApp.LootTableManager = saved;
+			Transform[] loot = room.GetComponentsInChildren<FCollectable>().Select(c => c.transform).ToArray();
+			Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(1, 1, 0), new Vector3(2, 0, 0) }, loot.Select(t => t.position).OrderBy(p => p.x));
+			Assert.Equal("Token(Clone)", loot.Single(t => t.position.y == 1).name);
+			Assert.False(spawner.gameObject.activeSelf);
+		});
+	}
+
+	static FSoundSet Set(string sounds, string select = "")
+	{
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml("<SoundSet " + select + ">" + sounds + "</SoundSet>");
+		FSoundSet set = new FSoundSet();
+		set.LoadXml(doc.DocumentElement);
+		return set;
+	}
+
+	// the last letter of each clip played
+	static string Picks(FSoundSet set, int count)
+	{
+		string picks = string.Empty;
+		for (int i = 0; i < count; i++)
+		{
+			FAudioHelper sound = set.PlayAtPoint(Vector3.zero, 1, 1, false, false);
+			picks += sound.audio.clip.name.Last();
+			sound.Release();
+		}
+		return picks;
+	}
+
+	[Fact]
+	public void SoundSetsPickInCycleShuffledOrByWeight()
+	{
+		const string every = "MinTimeBetweenPlays='0' SelectType=";
+		Assert.Equal("123123", Picks(Set("<Sound Name='Coin1'/><Sound Name='Coin2'/><Sound Name='Coin3'/>", every + "'Cycle'"), 6));
+		string shuffled = Picks(Set("<Sound Name='Stomp1'/><Sound Name='Stomp2'/><Sound Name='Stomp3'/><Sound Name='Stomp4'/>", every + "'ShuffledCycle'"), 40);
+		for (int i = 0; i < 40; i += 4)
+		{
+			Assert.Equal("1234", string.Concat(shuffled.Substring(i, 4).OrderBy(c => c)));
+			Assert.True(i == 0 || shuffled[i - 1] != shuffled[i]);
+		}
+		string random = Picks(Set("<Sound Name='BuyFail' Weight='3'/><Sound Name='BuyFail2'/>", every + "'Random'"), 400);
+		Assert.InRange(random.Count(c => c == '2'), 60, 140);
+
+		// played again too soon, a set stays quiet
+		FSoundSet once = Set("<Sound Name='Coin1'/>");
+		Picks(once, 1);
+		Assert.Null(once.PlayAtPoint(Vector3.zero));
+	}
+
+	[Fact]
+	public void ExistSoundPlaysWhileReferenced()
+	{
+		Game.ToMainMenu();
+		FSoundManager sounds = FApp.SoundManager;
+		sounds.PlayExistSound("UI_InfoMenu_Resume");
+		sounds.PlayExistSound("UI_InfoMenu_Resume");
+		sounds.StopExistSound("UI_InfoMenu_Resume");
+		Game.Run("frames 30");
+		Assert.Single(Sounds("MenuResume"));
+		sounds.StopExistSound("UI_InfoMenu_Resume");
+		Game.Run("frames 30");
+		Assert.Null(Sound("MenuResume"));
+		sounds.StopExistSound("UI_InfoMenu_Resume");
+		sounds.StopExistSound("Nothing");
+		Assert.Equal(new[] { "Exist sound over-released!", "Tried to remove ref on sound set that had none: Nothing" }, Player.Errors);
+		Game.ToMainMenu();
+	}
+}
