@@ -96,11 +96,6 @@ namespace PreviewLabs
 			return Data.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			Data.Remove(key);
-		}
-
 		public static void DeleteAll()
 		{
 			Data.Clear();

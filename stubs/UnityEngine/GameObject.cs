@@ -20,15 +20,11 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject(string name) : this(name, true)
+		public GameObject() : this("New Game Object")
 		{
 		}
 
-		public GameObject() : this("New Game Object", true)
-		{
-		}
-
-		internal GameObject(string name, bool live)
+		public GameObject(string name)
 		{
 			mObjectName = name;
 			mIsAsset = Player.sAssetMode;
@@ -307,17 +303,6 @@ namespace UnityEngine
 					c.mDone = true;
 				}
 			}
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(InvokeLater(methodName, time));
-		}
-
-		System.Collections.IEnumerator InvokeLater(string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Player.Call(this, methodName);
 		}
 	}
 

@@ -28,11 +28,6 @@ namespace UnityEngine
 			set { mObjectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return mID;
-		}
-
 		public static implicit operator bool(Object o)
 		{
 			return !ReferenceEquals(o, null) && !o.mDestroyed;
@@ -101,7 +96,7 @@ namespace UnityEngine
 
 		static GameObject CloneHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			GameObject clone = new GameObject(source.name, false);
+			GameObject clone = new GameObject(source.name);
 			clone.mActiveSelf = source.mActiveSelf;
 			clone.layer = source.layer;
 			clone.tag = source.tag;
