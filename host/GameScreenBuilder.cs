@@ -51,6 +51,15 @@ public static class GameScreenBuilder
 		life.StoreNotifText = B.Label(life.StoreNotif, "StoreNotifText");
 		life.PlayAgainNotif = B.Sprite(l, "PlayAgainNotif");
 
+		// its transition in ends by showing the Continue button (the clip's animation event)
+		life.TransitionInClip = new AnimationClip();
+		life.TransitionInClip.length = 0.5f;
+		AnimationEvent showContinue = new AnimationEvent();
+		showContinue.functionName = "TurnOnContinueButton";
+		showContinue.time = 0.5f;
+		life.TransitionInClip.AddEvent(showContinue);
+		l.AddComponent<Animation>().AddClip(life.TransitionInClip, "ExtraLifeIn");
+
 		gs.ElevatorPanel = B.Add<FElevatorPanel>(root, "ElevatorPanel", false);
 		gs.ElevatorPanel.StoreNotifCount = B.Label(gs.ElevatorPanel.gameObject, "StoreNotifCount");
 		gs.ElevatorPanel.NewCards = B.Label(gs.ElevatorPanel.gameObject, "NewCards");

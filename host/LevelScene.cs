@@ -7,9 +7,18 @@ public static class LevelScene
 {
 	// the hero's own layer: the collector's line of sight (Layers.Default) passes through the hero
 	const int cHeroLayer = 8;
+	static FSimpleSpriteAnim sFlame;
 
 	public static void RegisterPrefabs()
 	{
+		// the torches' flame: a sprite of the first frame of its atlas animation
+		sFlame = ScriptableObject.CreateInstance<FSimpleSpriteAnim>();
+		sFlame.Atlas = new Material();
+		sFlame.Atlas.mainTexture = new Texture2D(128, 64);
+		sFlame.NumFrames = 8;
+		sFlame.FramesPerSecond = 16;
+		sFlame.UpdateInfo();
+
 		Player.RegisterPrefab("Prefabs/Heroes/Frank", () => Hero("Frank", 6));
 		Player.RegisterPrefab("Prefabs/Heroes/Wolfie", () => Hero("Wolfie", 7));
 		Player.RegisterPrefab("Prefabs/Misc/CoinGrabGlitter", () => B.Obj("CoinGrabGlitter").AddComponent<ParticleSystem>().gameObject);
@@ -27,6 +36,21 @@ public static class LevelScene
 			c.CoinAmount = 0;
 			c.TokenAmount = 1;
 			c.CollectSoundSetName = "CoinCollect";
+		});
+		Collectable<FCollectableCoin>("Potion", c =>
+		{
+			c.CoinAmount = 0;
+			c.HealthPotionAmount = 1;
+		});
+		Collectable<FCollectableCoin>("ExtraLife", c =>
+		{
+			c.CoinAmount = 0;
+			c.ExtraLifeAmount = 1;
+		});
+		Collectable<FCollectableCoin>("PiggyBank", c =>
+		{
+			c.CoinAmount = 0;
+			c.PiggyBankAmount = 10;
 		});
 		Collectable<FCollectableHealth>("Health", c => c.CollectSoundSetName = "CoinCollect");
 		Collectable<FCollectableBuff>("Buff", c => c.BuffName = "Speed");
@@ -52,12 +76,12 @@ public static class LevelScene
 			Crate(room, -9);
 			Torch(room, -8);
 			Torch(room, 8);
-			string[] items = { "Token", "Health", "Buff", "Key", "Time", "TreasureChest" };
+			string[] items = { "Token", "Health", "Buff", "Key", "Time", "Potion", "ExtraLife", "PiggyBank", "TreasureChest" };
 			for (int i = 0; i < items.Length; ++i)
 			{
 				FSpawner spawner = B.Add<FSpawner>(room, items[i] + "Spawner");
 				spawner.Prefab = Resources.Load("Prefabs/Collectables/" + items[i]) as GameObject;
-				At(spawner.gameObject, -7.5f + 3 * i, 1);
+				At(spawner.gameObject, -8 + 2 * i, 1);
 			}
 			return room;
 		});
@@ -72,43 +96,47 @@ public static class LevelScene
 			bonus.CompleteCount = 3;
 			bonus.Recipient = Crate(room, 9);
 			bonus.RecipientMethod = "StompNearby";
-			bonus.Objects = new GameObject[] { Coin(room, -2, 1), Coin(room, 0, 1), Coin(room, 6, 4) };
+			bonus.Objects = new GameObject[] { Coin(room, -2, 1), Coin(room, 0, 1), Coin(room, 4, 1) };
 
 			FSpinZ fan = B.Add<FSpinZ>(room, "Fan");
 			fan.Amount = 90;
 			At(fan.gameObject, -6, 6);
+
+			// a door held half open
+			FFixAnimTime door = B.Add<FFixAnimTime>(room, "Door");
+			At(door.gameObject, -10, 1).AddComponent<MeshRenderer>();
+			Clip(door.gameObject, "Open", 1);
+			door.AnimName = "Open";
+			door.AnimTime = 0.5f;
 			return room;
 		});
 
 		Player.RegisterPrefab("Prefabs/Rooms/RoomSpikes", () =>
 		{
 			GameObject room = Room("RoomSpikes");
-			GameObject spikes = At(B.Obj("Spikes", room), 0, 0.5f);
-			spikes.AddComponent<MeshRenderer>();
-			spikes.AddComponent<BoxCollider>().isTrigger = true;
+			for (int x = -4; x <= 4; x += 8)
+			{
+				GameObject spikes = At(B.Obj("Spikes", room), x, 0.5f);
+				spikes.AddComponent<MeshRenderer>();
+				spikes.AddComponent<BoxCollider>().isTrigger = true;
+			}
 			Torch(room, -8);
 			return room;
 		});
 
 		Player.RegisterPrefab("Prefabs/Rooms/RoomTrail", () =>
 		{
+			// a trail on the ground, and one above the ledge that the hero runs under and misses
 			GameObject room = Room("RoomTrail");
-			FTreasureTrail trail = B.Add<FTreasureTrail>(room, "Trail");
-			At(trail.gameObject, -6, 1);
-			for (int i = 0; i < 5; ++i)
-			{
-				GameObject piece = At(B.Obj("TrailPiece" + i, trail.gameObject), 2 * i, 0);
-				piece.AddComponent<MeshRenderer>();
-				piece.AddComponent<BoxCollider>().isTrigger = true;
-				piece.AddComponent<FCollectableTreasureTrail>().DieSound = "Stomp";
-			}
+			GameObject trail = Trail(room, "Trail", "TrailPiece", -6, 1, 5);
+			GameObject high = Trail(room, "HighTrail", "HighPiece", 4, 4.5f, 3);
 
-			// the trail is only about while the room is seen (it fails once the hero is past it)
+			// the trails are only about while the room is seen (they fail once the hero is past them)
 			FEnableObjectsByVisibility visibility = B.Add<FEnableObjectsByVisibility>(room, "Visibility");
 			At(visibility.gameObject, 0, 2);
 			visibility.CreateMesh = true;
 			visibility.ExpandMeshBounds = new Vector3(24, 4, 1);
-			visibility.Targets = new GameObject[] { trail.gameObject };
+			visibility.Targets = new GameObject[] { trail, high };
 			return room;
 		});
 	}
@@ -124,6 +152,8 @@ public static class LevelScene
 		camera.HorizontalDamping = 0.2f;
 		camera.VerticalDamping = 0.3f;
 		camera.FloorChangeDamping = 0.5f;
+
+		B.Obj("FPSGraph").AddComponent<FFPSGraph>();
 
 		FWorld world = B.Obj("World").AddComponent<FWorld>();
 		world.ElevatorLeft = B.Obj("ElevatorLeft").AddComponent<FElevator>();
@@ -208,9 +238,23 @@ public static class LevelScene
 		return crate.gameObject;
 	}
 
+	static GameObject Trail(GameObject room, string name, string pieceName, float x, float y, int count)
+	{
+		GameObject trail = At(B.Add<FTreasureTrail>(room, name).gameObject, x, y);
+		for (int i = 0; i < count; ++i)
+		{
+			GameObject piece = At(B.Obj(pieceName + i, trail), 2 * i, 0);
+			piece.AddComponent<MeshRenderer>();
+			piece.AddComponent<BoxCollider>().isTrigger = true;
+			piece.AddComponent<FCollectableTreasureTrail>().DieSound = "Stomp";
+		}
+		return trail;
+	}
+
 	static void Torch(GameObject room, float x)
 	{
 		GameObject torch = At(B.Obj("Torch", room), x, 4);
+		torch.AddComponent<MeshFilter>().mesh = sFlame.GetMesh(0);
 		torch.AddComponent<MeshRenderer>();
 		torch.AddComponent<FExistSound>().SoundSetName = "TorchExist";
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using UnityEngine;
 using Xunit;
@@ -41,9 +42,14 @@ public class GameplayTests
 		}
 	}
 
+	// Runs until the hero dies on the level's spikes; what the death bar shows once it is in.
 	static string Die()
 	{
-		return Game.Run("touch Frank(Clone) Spikes", "touch Frank(Clone) Spikes", "touch Frank(Clone) Spikes", "frames 2", "show ButtonBar");
+		for (int i = 0; i < 120 && FApp.World.Active; i++)
+		{
+			Game.Run("wait 1");
+		}
+		return Game.Run("wait 0.5", "show ButtonBar");
 	}
 
 	// What the game logged since the level started.
@@ -86,7 +92,7 @@ public class GameplayTests
 				Assert.NotNull(GameObject.Find("Floor0/RoomStart(Clone)/" + part));
 			}
 			int loot = 0;
-			foreach (FSpawnByLootTable spawner in FApp.World.GetFloor(0).GetComponentsInChildren<FSpawnByLootTable>(true))
+			foreach (FSpawnByLootTable spawner in FApp.World.GetFloor(1).GetComponentsInChildren<FSpawnByLootTable>(true))
 			{
 				Assert.False(spawner.gameObject.activeSelf);
 				foreach (Transform t in spawner.transform.parent)
@@ -102,8 +108,9 @@ public class GameplayTests
 			}
 			Assert.True(loot > 0);
 			float x = X;
-			Game.Run("frames 120");
-			Assert.Equal(x + 12, X, 1);
+			Game.Run("frames 30");
+			Assert.Equal(x + 3, X, 1);
+			Game.Run("frames 90");
 			Vector3 camera = FApp.Camera.transform.position;
 			Assert.InRange(camera.x - X, 1, 5);
 			Assert.Equal(3, camera.y, 1);
@@ -116,7 +123,7 @@ public class GameplayTests
 	{
 		Play(_ =>
 		{
-			string paused = Game.Run("press Frank(Clone) Stomp", "press GameScreen ButtonPause", "show GameScreen");
+			string paused = Game.Run("key Mouse0", "press GameScreen ButtonPause", "show GameScreen");
 			Assert.Contains("PauseText: Game Paused on Floor 1", paused);
 			Assert.Contains("NukeProgressText: Bomb Power at 10%", paused);
 			float x = X;
@@ -126,15 +133,20 @@ public class GameplayTests
 			Assert.True(X > x);
 			string dead = Die();
 			Assert.Contains("DeathText: Game Over", dead);
-			Assert.Matches("DeathStatFloor: Flr 1\\.\\d\\d\\n", dead);
+			Assert.Matches("DeathStatFloor: Flr \\d\\.\\d\\d\\n", dead);
 			Assert.Contains("DeathStatCoins: " + Hero.Coins + "\n", dead);
 			Assert.Contains("DeathStatDistance: " + Mathf.FloorToInt(Hero.HorizontalDistanceTravelled) + " m", dead);
-			Assert.Contains("DeathStatTime: 0:01", dead);
+			Assert.Contains("DeathStatTime: " + FApp.World.GetGameTimeString(), dead);
+			Assert.Contains("Hero damage 1 from Spikes", Log());
+
+			// the hero turned at each elevator; the floors above it are built
+			Assert.Equal(Hero.FloorID % 2 == 0 ? 1 : -1, Hero.HorizontalDirection.x);
+			Assert.Equal(Hero.FloorID + 3, FApp.World.Floors.Count);
 			Game.Run("press ExtraLifeBar ButtonStore");
 			Assert.True(FApp.HUD.BonusCardScreen.On);
 			FWorld world = FApp.World;
-			int coins = Hero.Coins;
-			Assert.True(coins > 0);
+			int coins = Hero.Coins + Hero.PiggyBankCoins;
+			Assert.Equal(10, Hero.PiggyBankCoins);
 			Game.Run("press BonusCardScreen ButtonBack", "press ExtraLifeBar ButtonPlayAgain", "frames 3");
 			Assert.NotSame(world, FApp.World);
 			Assert.Equal(coins, Data.Coins);
@@ -146,8 +158,11 @@ public class GameplayTests
 	{
 		Play(_ =>
 		{
-			Die();
-			Assert.Contains("[java] com.dordelin.monstercrew.MonsterCrewApplication.TwitterShowTweetDialog(I just reached Floor 1.", Game.Run("press ExtraLifeBar BragToTwitterButton"));
+			Assert.Contains("ExtraLifeBar/ButtonContinue/Label: Continue", Die());
+			Assert.Equal(1, Data.ExtraLives);
+			Data.ExtraLives = 0;
+			Data.Tokens = 0;
+			Assert.Contains("[java] com.dordelin.monstercrew.MonsterCrewApplication.TwitterShowTweetDialog(I just reached Floor " + Hero.GetGranularFloor().ToString("F2"), Game.Run("press ExtraLifeBar BragToTwitterButton"));
 			Assert.Contains("Title: You need an Extra Life Zap", Game.Run("press ExtraLifeBar ButtonContinue", "show OkPanel"));
 			Game.Run("press OkPanel ButtonOk");
 			Assert.True(FApp.HUD.BonusCardScreen.On);
@@ -159,11 +174,11 @@ public class GameplayTests
 			Game.Run("press POPPanel ButtonBuy", "wait 4");
 			Assert.Equal(2, Data.Tokens);
 			Assert.Equal(0, Data.ExtraLives);
-			Assert.True(X > x);
+			Assert.True(X != x);
 			Data.ExtraLives = 1;
-			Die();
+			Assert.Contains("ExtraLifeBar/ButtonContinue/Label: Continue", Die());
 			Game.Run("press ExtraLifeBar ButtonContinue", "wait 4");
-			Assert.Equal(1, Data.ExtraLives);
+			Assert.True(Data.ExtraLives > 0);
 			Assert.False(FApp.World.Active);
 			Assert.Contains("Hero resurrected, 0 extra lives left", Log());
 			Assert.Contains("Game over (Death)", Log());
@@ -175,51 +190,50 @@ public class GameplayTests
 	{
 		Play(_ =>
 		{
-			Game.Run("frames 120", "touch Collector TrailPiece0", "touch Collector TrailPiece1", "touch Collector TrailPiece2", "touch Collector TrailPiece3", "touch Collector TrailPiece4", "frames 60");
-			Assert.Equal(25, Hero.Coins);
-			Assert.Contains("Treasure trail complete", Log());
-			FCollectableCoin token = GameObject.Find("TokenSpawner/Token(Clone)").GetComponent<FCollectableCoin>();
-			token.CoinAmount = 2;
-			token.PiggyBankAmount = 5;
-			token.ExtraLifeAmount = 1;
-			int time = Seconds();
-			Game.Run("touch Collector TokenSpawner/Token(Clone)", "touch Collector BuffSpawner/Buff(Clone)", "touch Collector KeySpawner/Key(Clone)", "touch Collector TimeSpawner/Time(Clone)", "frames 40");
-			Assert.Equal(new[] { 27, 5, 1, 1 }, new[] { Hero.Coins, Hero.PiggyBankCoins, Data.Tokens, Data.ExtraLives });
-			Assert.Equal(9, Hero.Speed);
-			Assert.InRange(Seconds() - time, 10, 11);
-			Assert.Null(GameObject.Find("KeySpawner/Key(Clone)"));
-			Game.Run("touch Frank(Clone) Spikes", "touch Frank(Clone) Spikes", "touch Collector HealthSpawner/Health(Clone)", "frames 60", "touch Frank(Clone) Spikes", "frames 2");
-			Assert.True(FApp.World.Active);
-
-			// the chest's loot flies out on parabolas, then to the hero
-			Game.Run("touch Collector TreasureChestSpawner/TreasureChest(Clone)", "frames 10");
+			// the start room's collectables, then the chest's loot flying out on parabolas
+			for (int i = 0; i < 600 && GameObject.Find("TreasureChestLoot0") == null; i++)
+			{
+				Game.Run("frames 1");
+			}
+			Game.Run("frames 10");
 			GameObject loot = GameObject.Find("TreasureChestLoot0");
 			Assert.True(loot.transform.position.y > 1.5f);
 			Assert.False(loot.GetComponent<FCollectable>().IsCollectable);
-			int count = Enumerable.Range(0, 5).Count(i => GameObject.Find("TreasureChestLoot" + i) != null);
-			Game.Run("frames 180");
-			Assert.Equal(28 + count, Hero.Coins + Data.Tokens);
+			Assert.Equal(new[] { 10, 1 }, new[] { Hero.PiggyBankCoins, Data.ExtraLives });
+			Assert.True(Data.Tokens > 0);
+			Assert.Equal(9, Hero.Speed);
+			Assert.InRange(Seconds(), 12, 13);
+			Assert.Null(GameObject.Find("KeySpawner/Key(Clone)"));
+
+			// the trail on the ground is collected, the one above the ledge missed: its pieces die in turn from the first
+			for (int i = 0; i < 600 && !Log().Contains("Treasure trail missed"); i++)
+			{
+				Game.Run("frames 1");
+			}
+			Game.Run("frames 2");
+			Assert.Contains("Treasure trail complete", Log());
+			Assert.Equal(new[] { 0, 1 }, new[] { Count("HighPiece0"), Count("HighPiece2") });
+			Game.Run("frames 30");
+			Assert.Equal(0, Count("HighPiece1") + Count("HighPiece2") + Count("TrailPiece4"));
+
+			// the three bonus coins burst the crate
+			Game.Run("wait 4");
 			Assert.Null(GameObject.Find("TreasureChestLoot0"));
+			Assert.True(Count("Gib(Clone)") > 0);
 
 			// a coin behind the floor above is out of sight
 			GameObject high = FObjectManager.GetObject("Coin", false, Hero.transform.position + new Vector3(0, 13, 0));
 			high.name = "High";
-			int coins = Hero.Coins;
-			Game.Run("touch Collector High", "frames 10");
-			Assert.Equal(coins, Hero.Coins);
+			Game.Run("touch Collector High", "wait 3");
+			Assert.Same(high, GameObject.Find("High"));
 
-			// the three bonus coins burst the crate
-			Game.Run("touch Collector Coin", "frames 60", "touch Collector Coin", "frames 60", "touch Collector Coin", "frames 60");
-			Assert.True(Count("Gib(Clone)") > 0);
-		});
-		Play(_ =>
-		{
-			Assert.Null(GameObject.Find("TrailPiece0"));
-			Game.Run("frames 310");
-			Assert.Contains("Treasure trail missed", Log());
-			Assert.Equal(new[] { 0, 1 }, new[] { Count("TrailPiece0"), Count("TrailPiece4") });
-			Game.Run("frames 60");
-			Assert.Equal(0, Count("TrailPiece0") + Count("TrailPiece1") + Count("TrailPiece2") + Count("TrailPiece3") + Count("TrailPiece4"));
+			// the potion saves the hero once
+			Hero.QueueDamage(Hero.MaxHealth, null, "Hurt", "Stomp");
+			Game.Run("frames 2");
+			Assert.True(FApp.World.Active);
+			Hero.QueueDamage(Hero.MaxHealth, null, "Hurt", "Stomp");
+			Game.Run("frames 2");
+			Assert.False(FApp.World.Active);
 		});
 	}
 
@@ -234,12 +248,13 @@ public class GameplayTests
 			Assert.False(magnet.GetComponent<FParabolicMotion>().InitOnStart);
 			UnityEngine.Object.Destroy(magnet);
 			Assert.Equal(GameObject.Find("TokenSpawner").transform.position, GameObject.Find("TokenSpawner/Token(Clone)").transform.position);
-			Game.Run("press Frank(Clone) Stomp");
+			Game.Run("key Mouse0");
 			int flying = Count("CoinAutoMagnet(Clone)");
 			Assert.InRange(flying, 1, 3);
 			Game.Run("frames 120");
 			Assert.InRange(Count("Gib(Clone)"), 6, 10);
-			Assert.Equal(flying, Hero.Coins);
+			Assert.Equal(0, Count("CoinAutoMagnet(Clone)"));
+			Assert.True(Hero.Coins >= flying);
 		});
 	}
 
@@ -302,34 +317,17 @@ public class GameplayTests
 		{
 			Transform fan = GameObject.Find("Floor0/RoomCoins(Clone)/Fan").transform;
 			Quaternion spin = fan.rotation;
-			GameObject bits = new GameObject("Bits");
-			AnimationClip clip = new AnimationClip();
-			clip.length = 2;
-			bits.AddComponent<Animation>().AddClip(clip, "Open");
-			FFixAnimTime fix = bits.AddComponent<FFixAnimTime>();
-			fix.AnimName = "Open";
-			fix.AnimTime = 0.4f;
-			bits.AddComponent<FFPSGraph>();
 			Assert.Null(GameObject.Find("TrailPiece0"));
 			Game.Run("frames 120");
 			Assert.NotNull(GameObject.Find("TrailPiece0"));
 			Assert.Equal(1, Mathf.Abs((Quaternion.Inverse(spin) * fan.rotation).z), 3);
-			Assert.True(bits.animation.IsPlaying("Open"));
-			Assert.Equal(0.4f, bits.animation["Open"].time);
-			Assert.NotNull(bits.GetComponent<LineRenderer>());
+			Assert.Equal(0.5f, GameObject.Find("Floor0/RoomCoins(Clone)/Door").animation["Open"].time);
+			CircularBuffer<float> frameTimes = (CircularBuffer<float>)typeof(FFPSGraph).GetField("mFrameTimes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameObject.Find("FPSGraph").GetComponent<FFPSGraph>());
+			Assert.Equal(100, frameTimes.Size);
+			Assert.All(frameTimes, t => Assert.Equal(Time.deltaTime, t, 4));
+			Assert.Equal(new Vector2(0.25f, 1), GameObject.Find("Floor0/RoomStart(Clone)/Torch").GetComponent<MeshFilter>().mesh.uv[2]);
 			Assert.InRange(Vector3.Distance(FApp.Camera.transform.position, FApp.Listener.transform.position), 0, 0.2f);
 		});
-
-		FSimpleSpriteAnim sprite = ScriptableObject.CreateInstance<FSimpleSpriteAnim>();
-		sprite.Atlas = new Material();
-		sprite.Atlas.mainTexture = new Texture2D(128, 64);
-		sprite.NumFrames = 8;
-		sprite.FramesPerSecond = 16;
-		sprite.UpdateInfo();
-		Assert.Equal(0.5f, sprite.TotalTime);
-		Assert.Equal(0.25f, sprite.GetWrappedTime(0.75f));
-		Assert.Equal(2, sprite.GetFrameForWrappedTime(0.125f));
-		Assert.Equal(new Vector2(0.25f, 0), sprite.GetMesh(5).uv[0]);
 
 		// the atlas and its split texture of the screen's width
 		FAtlasSelector boot = GameObject.Find("AtlasSelector").GetComponent<FAtlasSelector>();

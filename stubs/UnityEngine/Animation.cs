@@ -1,11 +1,24 @@
-// Stand-in for Unity's legacy Animation: named clips with a length, the state of the one playing and its time.
+// Stand-in for Unity's legacy Animation: named clips with a length and events, the state of the one playing and its
+// time; a clip's events call their function on the object when the playing clip passes their time.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	public class AnimationEvent
+	{
+		public string functionName;
+		public float time;
+	}
+
 	public class AnimationClip : Object
 	{
 		public float length;
+		internal readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			mEvents.Add(evt);
+		}
 	}
 
 	public class AnimationState
@@ -22,6 +35,7 @@ namespace UnityEngine
 		protected Dictionary<string, AnimationState> mStates = new Dictionary<string, AnimationState>();
 		protected AnimationState mPlaying;
 		protected float mStartTime;
+		protected float mEventTime;
 
 		public void AddClip(AnimationClip clip, string name)
 		{
@@ -65,7 +79,25 @@ namespace UnityEngine
 			mPlaying = state;
 			state.time = 0;
 			mStartTime = Time.time;
+			mEventTime = -1;
 			return true;
+		}
+
+		void Update()
+		{
+			if (mPlaying == null)
+			{
+				return;
+			}
+			float from = mEventTime;
+			mEventTime = Mathf.Min((Time.time - mStartTime) * mPlaying.speed, mPlaying.length);
+			foreach (AnimationEvent e in GetClip(mPlaying.name).mEvents.ToArray())
+			{
+				if (e.time > from && e.time <= mEventTime)
+				{
+					SendMessage(e.functionName);
+				}
+			}
 		}
 
 		public void Stop()

@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics: colliders are axis-aligned boxes; rays and sphere casts test active colliders'
-// bounds; rigid bodies fall with gravity and take explosion forces. Trigger contacts are delivered by the host.
+// bounds; rigid bodies fall with gravity and take explosion forces; a collider that starts to overlap a trigger
+// sends OnTriggerEnter to both objects, once per contact.
 using System;
 using System.Collections.Generic;
 
@@ -132,15 +133,59 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 
+		static HashSet<long> sContacts = new HashSet<long>();
+
 		internal static void Step()
 		{
+			List<Collider> colliders = new List<Collider>();
 			foreach (GameObject go in Player.sObjects.ToArray())
 			{
-				Rigidbody rb = go.mDestroyed || !go.activeInHierarchy ? null : go.GetComponent<Rigidbody>();
+				if (go.mDestroyed || !go.activeInHierarchy)
+				{
+					continue;
+				}
+				Rigidbody rb = go.GetComponent<Rigidbody>();
 				if (rb != null)
 				{
 					rb.Step();
 				}
+				colliders.AddRange(Array.FindAll(go.GetComponents<Collider>(), c => c.enabled));
+			}
+
+			// swept along y: only colliders whose heights meet are tested
+			Collider[] sorted = colliders.ToArray();
+			Bounds[] bounds = colliders.ConvertAll(c => c.bounds).ToArray();
+			Array.Sort(bounds, sorted, Comparer<Bounds>.Create((a, b) => a.min.y.CompareTo(b.min.y)));
+			HashSet<long> contacts = new HashSet<long>();
+			List<Collider[]> entered = new List<Collider[]>();
+			for (int i = 0; i < sorted.Length; i++)
+			{
+				for (int j = i + 1; j < sorted.Length && bounds[j].min.y <= bounds[i].max.y; j++)
+				{
+					if ((sorted[i].isTrigger || sorted[j].isTrigger) && bounds[i].Intersects(bounds[j]))
+					{
+						long contact = ((long)Math.Min(sorted[i].mID, sorted[j].mID) << 32) | (uint)Math.Max(sorted[i].mID, sorted[j].mID);
+						contacts.Add(contact);
+						if (!sContacts.Contains(contact))
+						{
+							entered.Add(new Collider[] { sorted[i], sorted[j] });
+						}
+					}
+				}
+			}
+			sContacts = contacts;
+			foreach (Collider[] pair in entered)
+			{
+				Enter(pair[0], pair[1]);
+				Enter(pair[1], pair[0]);
+			}
+		}
+
+		static void Enter(Collider trigger, Collider other)
+		{
+			if (!trigger.mDestroyed && !other.mDestroyed && trigger.gameObject.activeInHierarchy)
+			{
+				trigger.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-ins for Unity's static services: Time (fixed 1/60 s frames), Input (keys the host presses), Debug
+// Stand-ins for Unity's static services: Time (fixed 1/60 s frames), Input (keys and taps the host presses), Debug
 // (standard output), Screen, Application (persistentDataPath is the host's folder), QualitySettings, Gizmos
 // (an editor drawing aid: nothing to draw here).
 using System;
@@ -27,7 +27,8 @@ namespace UnityEngine
 	{
 		None = 0,
 		Escape = 27,
-		Menu = 319
+		Menu = 319,
+		Mouse0 = 323
 	}
 
 	public static class Input
@@ -37,6 +38,12 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return sKeysDown.Contains(key);
+		}
+
+		// a tap on the screen is mouse button 0
+		public static bool GetMouseButtonDown(int button)
+		{
+			return sKeysDown.Contains(KeyCode.Mouse0 + button);
 		}
 
 		public static void ResetInputAxes()

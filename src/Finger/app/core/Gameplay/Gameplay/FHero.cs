@@ -140,6 +140,12 @@ public class FHero : MonoBehaviour
 			return;
 		}
 
+		// a tap on the screen
+		if (Input.GetMouseButtonDown(0))
+		{
+			Stomp();
+		}
+
 		if (mBuff != null)
 		{
 			mBuffTime -= Time.deltaTime;
