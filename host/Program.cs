@@ -48,7 +48,6 @@ public static class Host
 		{
 			return true;
 		}
-		string rest = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : string.Empty;
 		GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
 		switch (words[0])
 		{

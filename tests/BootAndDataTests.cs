@@ -14,7 +14,7 @@ public class BootAndDataTests
 	static void RereadPlayerPrefs()
 	{
 		Application.persistentDataPath = Game.DataPath + "-empty";
-		Assert.False(PlayerPrefs.HasKey("Coins"));
+		Assert.Equal(-1, PlayerPrefs.GetInt("Coins", -1));
 		Application.persistentDataPath = Game.DataPath;
 	}
 

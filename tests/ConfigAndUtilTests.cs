@@ -7,15 +7,14 @@ public class ConfigAndUtilTests
 	[Fact]
 	public void ConfigLinesSetTypedValuesFlagsAndReportBadLines()
 	{
-		Player.Errors.Clear();
-		FConfig.ProcessString("// a comment\nLogFileOn = true\n-UseStompAnims\nAlwaysShowAds\nGameTimeBetweenAds = 12.5|||NumSessionsBeforeRatingRequest = 3\nNoSuchSetting = 1\nLogFileOn = \"yes\"");
+		string said = Game.Run(() => FConfig.ProcessString("// a comment\nLogFileOn = true\n-UseStompAnims\nAlwaysShowAds\nGameTimeBetweenAds = 12.5|||NumSessionsBeforeRatingRequest = 3\nNoSuchSetting = 1\nLogFileOn = \"yes\""));
 		Assert.True(FConfig.LogFileOn);
 		Assert.False(FConfig.UseStompAnims);
 		Assert.True(FConfig.AlwaysShowAds);
 		Assert.Equal(12.5f, FConfig.GameTimeBetweenAds);
 		Assert.Equal(3, FConfig.NumSessionsBeforeRatingRequest);
-		Assert.Contains("'NoSuchSetting' is not a defined config property.", Player.Errors);
-		Assert.Contains("Config for 'LogFileOn' is the wrong type.", Player.Errors);
+		Assert.Contains("Error: 'NoSuchSetting' is not a defined config property.", said);
+		Assert.Contains("Error: Config for 'LogFileOn' is the wrong type.", said);
 		FConfig.ProcessString("LogFileOn = false\nAlwaysShowAds = false");
 	}
 

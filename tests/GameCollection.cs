@@ -19,7 +19,7 @@ public class Game
 		Run(() => Host.Boot(DataPath));
 	}
 
-	// Back to the main menu with no popup open and no game running; the error log emptied.
+	// Back to the main menu with no popup open and no game running.
 	public static void ToMainMenu()
 	{
 		if (FApp.World != null)
@@ -34,10 +34,9 @@ public class Game
 		}
 		hud.AddScreen(hud.MainMenu, true);
 		Host.Frames(2);
-		Player.Errors.Clear();
 	}
 
-	// Runs host commands as a user types them; returns what they printed.
+	// Runs host commands as a user types them; returns what they printed (also passed on to an enclosing Run).
 	public static string Run(params string[] commands)
 	{
 		return Run(() =>
@@ -61,6 +60,7 @@ public class Game
 		finally
 		{
 			Console.SetOut(saved);
+			saved.Write(output.ToString());
 		}
 		return output.ToString();
 	}

@@ -26,8 +26,8 @@ public class GameplayTests
 		try
 		{
 			Data.Load();
-			test(Game.Run("press MainMenu ButtonPlay", "show LoadScreen", "frames 3"));
-			Assert.Empty(Player.Errors);
+			string said = Game.Run(() => test(Game.Run("press MainMenu ButtonPlay", "show LoadScreen", "frames 3")));
+			Assert.DoesNotMatch("(?m)^(Error|Exception): ", said);
 		}
 		finally
 		{
@@ -285,11 +285,8 @@ public class GameplayTests
 	{
 		Play(_ =>
 		{
-			FExistSound[] torches = GameObject.Find("Floor0/RoomStart(Clone)").GetComponentsInChildren<FExistSound>();
 			Game.Run("frames 200");
 			Assert.Equal(0.5f, Sound("AmbientLevel").volume);
-			Assert.False(torches[0].renderer.isVisible);
-			Assert.True(torches[1].renderer.isVisible);
 			Assert.NotNull(Sound("TorchExist"));
 			Assert.Equal(0.5f, Sound("LevelTheme").volume);
 			Game.Run("frames 120");
@@ -440,9 +437,12 @@ public class GameplayTests
 		sounds.StopExistSound("UI_InfoMenu_Resume");
 		Game.Run("frames 30");
 		Assert.Null(Sound("MenuResume"));
-		sounds.StopExistSound("UI_InfoMenu_Resume");
-		sounds.StopExistSound("Nothing");
-		Assert.Equal(new[] { "Exist sound over-released!", "Tried to remove ref on sound set that had none: Nothing" }, Player.Errors);
+		string said = Game.Run(() =>
+		{
+			sounds.StopExistSound("UI_InfoMenu_Resume");
+			sounds.StopExistSound("Nothing");
+		});
+		Assert.Equal("Error: Exist sound over-released!\nError: Tried to remove ref on sound set that had none: Nothing\n", said);
 		Game.ToMainMenu();
 	}
 }

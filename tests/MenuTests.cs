@@ -102,7 +102,7 @@ public class MenuTests
 			Assert.Contains(Grid + "0/Count: 1/1", shown);
 			Assert.Contains("CardCount: 2 out of 6", shown);
 			Assert.Equal(1, FApp.StatManager.Stats["CardsBought"].Value);
-			Assert.Equal(1, Prefs.GetInt("SpeedCard"));
+			Assert.Equal(1, Prefs.GetInt("SpeedCard", 0));
 			shown = Game.Run("press BonusCardScreen ButtonHeroNext", "show BonusCardScreen");
 			Assert.Contains("HeroName: Wolfie", shown);
 			Assert.Contains(Grid + "3/Name: Wolfie's Howl", shown);
@@ -152,8 +152,8 @@ public class MenuTests
 			Assert.False(Data.FirstGameTutorial);
 			Game.Run("press OptionScreen ButtonResetTutorial", "press OkPanel ButtonOk", "frames 2", "press OptionScreen ButtonBack");
 			Assert.True(Data.FirstGameTutorial);
-			Assert.Equal(0.25f, Prefs.GetFloat("EffectVolume"));
-			Assert.Equal(0.75f, Prefs.GetFloat("MusicVolume"));
+			Assert.Equal(0.25f, Prefs.GetFloat("EffectVolume", 0));
+			Assert.Equal(0.75f, Prefs.GetFloat("MusicVolume", 0));
 
 			Data.Coins = 300;
 			Card("SpeedCard").Count = 1;

@@ -214,7 +214,7 @@ public class ServiceTests
 		Game.Run("wait " + seconds, "frames 1");
 		Player.UnitySendMessage("FPluginRelay", "DidBecomeActive", string.Empty);
 		Host.Frames(1);
-		return PlayerPrefs.GetInt("AdSessions");
+		return PlayerPrefs.GetInt("AdSessions", 0);
 	}
 
 	[Fact]
@@ -251,8 +251,7 @@ public class ServiceTests
 		try
 		{
 			Game.Run("press MainMenu ButtonOptions");
-			Feed(file);
-			Assert.Contains("News item without an ID: NoID", Player.Errors);
+			Assert.Contains("Error: News item without an ID: NoID", Game.Run(() => Feed(file)));
 			Assert.Equal(2, FNewsManager.NewCount);
 			Assert.True(FNewsManager.NewPopup);
 			FNewsManager.Items[1].Read = true;
@@ -261,7 +260,7 @@ public class ServiceTests
 			Assert.False(FNewsManager.NewPopup);
 			Game.Run("press OptionScreen ButtonBack", "frames 2");
 			Assert.Equal("1", FApp.HUD.MainMenu.NewsNotifCount.text);
-			Assert.False(FApp.HUD.NewsPanel.Open);
+			Assert.False(FApp.HUD.NewsPanel.gameObject.activeSelf);
 		}
 		finally
 		{
@@ -333,9 +332,12 @@ public class ServiceTests
 			Assert.Equal(tokens + 50, FApp.CurrentPlayerData.Tokens);
 			Assert.Equal((tokens + 50).ToString(), FApp.HUD.BonusCardScreen.Tokens.text);
 			Assert.False(FApp.HUD.BonusCardScreen.BonusPopup.gameObject.activeSelf);
-			iab.SendMessage("purchaseSucceeded", "bad.id");
-			iab.SendMessage("purchaseCancelled", "bad.id");
-			Assert.Equal(2, Player.Errors.Count(e => e.Contains("Could not find IAP pack for this store ID:bad.id")));
+			string said = Game.Run(() =>
+			{
+				iab.SendMessage("purchaseSucceeded", "bad.id");
+				iab.SendMessage("purchaseCancelled", "bad.id");
+			});
+			Assert.Equal(2, said.Split('\n').Count(e => e.Contains("Could not find IAP pack for this store ID:bad.id")));
 			Assert.Equal(tokens + 50, FApp.CurrentPlayerData.Tokens);
 		}
 		finally

@@ -29,12 +29,11 @@ namespace PreviewLabs
 							{
 								continue;
 							}
-							string value = Unescape(parts[2]);
 							switch (parts[1])
 							{
-								case "i": sData[Unescape(parts[0])] = int.Parse(value, CultureInfo.InvariantCulture); break;
-								case "f": sData[Unescape(parts[0])] = float.Parse(value, CultureInfo.InvariantCulture); break;
-								default: sData[Unescape(parts[0])] = value; break;
+								case "i": sData[parts[0]] = int.Parse(parts[2], CultureInfo.InvariantCulture); break;
+								case "f": sData[parts[0]] = float.Parse(parts[2], CultureInfo.InvariantCulture); break;
+								default: sData[parts[0]] = parts[2]; break;
 							}
 						}
 					}
@@ -54,25 +53,13 @@ namespace PreviewLabs
 			return Data.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
 		}
 
-		public static int GetInt(string key)
-		{
-			return Get(key, 0);
-		}
 		public static int GetInt(string key, int defaultValue)
 		{
 			return Get(key, defaultValue);
 		}
-		public static float GetFloat(string key)
-		{
-			return Get(key, 0f);
-		}
 		public static float GetFloat(string key, float defaultValue)
 		{
 			return Get(key, defaultValue);
-		}
-		public static string GetString(string key)
-		{
-			return Get(key, "");
 		}
 		public static string GetString(string key, string defaultValue)
 		{
@@ -91,11 +78,6 @@ namespace PreviewLabs
 			Data[key] = value;
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Data.ContainsKey(key);
-		}
-
 		public static void DeleteAll()
 		{
 			Data.Clear();
@@ -108,30 +90,9 @@ namespace PreviewLabs
 			{
 				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
 				string value = kv.Value is float ? ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture) : kv.Value.ToString();
-				text.Append(Escape(kv.Key)).Append('\t').Append(type).Append('\t').Append(Escape(value)).Append('\n');
+				text.Append(kv.Key).Append('\t').Append(type).Append('\t').Append(value).Append('\n');
 			}
 			File.WriteAllText(sPath, text.ToString());
-		}
-
-		static string Escape(string s)
-		{
-			return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-		}
-
-		static string Unescape(string s)
-		{
-			StringBuilder result = new StringBuilder();
-			for (int i = 0; i < s.Length; i++)
-			{
-				char c = s[i];
-				if (c == '\\' && i + 1 < s.Length)
-				{
-					c = s[++i];
-					c = c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c;
-				}
-				result.Append(c);
-			}
-			return result.ToString();
 		}
 	}
 }

@@ -99,20 +99,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public void Stop()
-		{
-			mPlaying = null;
-		}
-
-		public bool IsPlaying(string name)
-		{
-			return isPlaying && mPlaying.name == name;
-		}
-
-		public bool isPlaying
-		{
-			get { return mPlaying != null && (Time.time - mStartTime) * mPlaying.speed < mPlaying.length; }
-		}
 	}
 }

@@ -247,7 +247,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : class { return mGameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : class { return mGameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 

@@ -22,9 +22,6 @@ namespace UnityEngine
 		static int sLoading;
 		static string sPendingLevel;
 
-		// Errors logged so far (Debug.LogError and exceptions the loop caught), for the host and tests to read.
-		public static readonly List<string> Errors = new List<string>();
-
 		public static void RegisterPrefab(string path, Func<GameObject> build)
 		{
 			sAssetMode = true;
@@ -408,7 +405,6 @@ namespace UnityEngine
 
 		internal static void LogException(Exception e)
 		{
-			Errors.Add(e.ToString());
 			Console.WriteLine("Exception: " + e);
 		}
 	}

@@ -248,8 +248,6 @@ namespace UnityEngine
 			set { mMaterial = value; }
 		}
 
-		public bool isVisible { get { return mVisible; } }
-
 		public Bounds bounds
 		{
 			get

@@ -132,7 +132,6 @@ namespace UnityEngine
 		public string error { get; protected set; }
 		public bool isDone { get { return true; } }
 		public byte[] bytes { get { return mBytes; } }
-		public string text { get { return mBytes == null ? string.Empty : Encoding.UTF8.GetString(mBytes); } }
 
 		public Texture2D texture
 		{

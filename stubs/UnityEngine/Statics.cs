@@ -27,7 +27,6 @@ namespace UnityEngine
 	{
 		None = 0,
 		Escape = 27,
-		Menu = 319,
 		Mouse0 = 323
 	}
 
@@ -72,7 +71,6 @@ namespace UnityEngine
 
 		public static void LogError(object message)
 		{
-			Player.Errors.Add(message + string.Empty);
 			Console.WriteLine("Error: " + message);
 		}
 	}
@@ -124,11 +122,9 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		public static int level;
-
+		// nothing is drawn here
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{
-			level = index;
 		}
 	}
 

@@ -32,9 +32,9 @@ public class FHeroManager
 			{
 				success = false;
 			}
-			else if (Heroes.ContainsKey(hero.Name) || GetHeroByID(hero.ID) != null)
+			else if (Heroes.ContainsKey(hero.Name))
 			{
-				Debug.LogError("Duplicate Hero name or ID: " + hero.Name);
+				Debug.LogError("Duplicate Hero name: " + hero.Name);
 			}
 			else
 			{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
-// The player's saved state: bank, settings, chosen hero, and (through their managers) cards, stats and quests.
 public class FPlayerData
 {
 	public enum Currency
@@ -268,7 +267,6 @@ public class FPlayerData
 		mFirstGameTutorial = PlayerPrefs.GetInt("FirstGameTutorial", 1) != 0;
 		mEffectVolume = PlayerPrefs.GetFloat("EffectVolume", 1.0f);
 		mMusicVolume = PlayerPrefs.GetFloat("MusicVolume", 0.5f);
-		mLastLevelName = PlayerPrefs.GetString("LastLevelName", string.Empty);
 		mHero = PlayerPrefs.GetString("Hero", string.Empty);
 		FHeroDefinition hero = HeroDefinition;
 		if (hero != null)
@@ -287,12 +285,10 @@ public class FPlayerData
 	public void Save()
 	{
 		PlayerPrefs.SetInt("DataVersion", cDataVersion);
-		PlayerPrefs.SetString("PlayerName", mPlayerName);
 		SaveBank();
 		PlayerPrefs.SetInt("FirstGameTutorial", mFirstGameTutorial ? 1 : 0);
 		PlayerPrefs.SetFloat("EffectVolume", mEffectVolume);
 		PlayerPrefs.SetFloat("MusicVolume", mMusicVolume);
-		PlayerPrefs.SetString("LastLevelName", mLastLevelName);
 		PlayerPrefs.SetString("Hero", mHero);
 
 		FApp.UpgradeManager.Save();

@@ -1,17 +1,11 @@
 using UnityEngine;
 
-// Lists the news items, the unread ones marked "NEW!"; opening it marks them read.
 public class FNewsPanel : MonoBehaviour
 {
 	public UILabel Text;
 
 	protected GameObject mRecipient;
 	protected string mRecipientMethod;
-
-	public bool Open
-	{
-		get { return gameObject.activeInHierarchy; }
-	}
 
 	public void TurnOn(GameObject recipient, string method)
 	{

@@ -1,13 +1,10 @@
 using System.Xml;
 using UnityEngine;
 
-// A boost grants a bonus card for one game: <Boost Name="..." Icon="..." Upgrade="SpeedCard" RewardOnly="true"/>.
-// A reward-only boost is never offered ahead of a game, only given as a reward.
 public class FBoost
 {
 	protected string mName;
 	protected string mIcon;
-	protected string mUpgrade;
 	protected bool mRewardOnly;
 
 	public string Name
@@ -26,15 +23,7 @@ public class FBoost
 		}
 	}
 
-	// name of the upgrade (bonus card) the boost grants
-	public string Upgrade
-	{
-		get
-		{
-			return mUpgrade;
-		}
-	}
-
+	// never offered ahead of a game, only given as a reward
 	public bool RewardOnly
 	{
 		get
@@ -47,11 +36,10 @@ public class FBoost
 	{
 		mName = root.GetAttribute("Name");
 		mIcon = root.GetAttribute("Icon");
-		mUpgrade = root.GetAttribute("Upgrade");
 		bool.TryParse(root.GetAttribute("RewardOnly"), out mRewardOnly);
-		if (string.IsNullOrEmpty(mName) || FApp.UpgradeManager == null || FApp.UpgradeManager.GetUpgrade(mUpgrade) == null)
+		if (string.IsNullOrEmpty(mName))
 		{
-			Debug.LogError("Boost '" + mName + "' needs a Name and a known Upgrade.");
+			Debug.LogError("Boost without a Name.");
 			return false;
 		}
 		return true;

@@ -10,11 +10,6 @@ public class FFlurry
 	// keyValuePairs: key, value, key, value...
 	public static void LogEvent(string eventName, string[] keyValuePairs)
 	{
-		if (keyValuePairs.Length % 2 != 0)
-		{
-			Debug.LogError("Flurry event " + eventName + " has a key without a value");
-			return;
-		}
 		FPluginRelay.Java.CallStatic("FlurryLogEventWithParameters", eventName, string.Join(",", keyValuePairs));
 	}
 }

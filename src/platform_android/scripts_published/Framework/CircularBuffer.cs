@@ -1,19 +1,15 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
-// A fixed-capacity buffer, enumerated oldest first.  When full, Put drops the oldest item if overwrite is set.
 public class CircularBuffer<T> : IEnumerable<T>
 {
 	protected T[] mItems;
 	protected int mStart;
 	protected int mSize;
-	protected bool mOverwrite;
 
 	public CircularBuffer(int capacity, bool overwrite)
 	{
 		mItems = new T[capacity];
-		mOverwrite = overwrite;
 	}
 
 	public int Size
@@ -33,10 +29,7 @@ public class CircularBuffer<T> : IEnumerable<T>
 			return;
 		}
 
-		if (!mOverwrite)
-		{
-			throw new InvalidOperationException("CircularBuffer is full.");
-		}
+		// full: the oldest goes
 		mItems[mStart] = item;
 		mStart = (mStart + 1) % mItems.Length;
 	}

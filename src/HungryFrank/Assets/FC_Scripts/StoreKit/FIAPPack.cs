@@ -1,8 +1,6 @@
 using System.Xml;
 using UnityEngine;
 
-// A store pack: <Pack Name="..." Currency="Token" Cost="5" Category="Item" Item="ExtraLife" Amount="1" .../>.
-// Money packs are sold by the phone's store under their StoreID.
 public class FIAPPack
 {
 	public enum Categories
@@ -108,14 +106,6 @@ public class FIAPPack
 		}
 	}
 
-	public int Amount
-	{
-		get
-		{
-			return mAmount;
-		}
-	}
-
 	public bool SinglePurchase
 	{
 		get
@@ -216,11 +206,6 @@ public class FIAPPack
 			!FUtil.EnumTryParse(root.GetAttribute("Item"), ref mItem))
 		{
 			Debug.LogError("IAP pack '" + mName + "' needs a Name and a valid Currency, Category and Item.");
-			return false;
-		}
-		if (mCurrency == FPlayerData.Currency.Money && string.IsNullOrEmpty(mStoreID))
-		{
-			Debug.LogError("IAP pack '" + mName + "' is sold for Money but has no StoreID.");
 			return false;
 		}
 		return true;
