@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 
-// A timed buff: <Buff Name="Speed" Duration="5"> with <Effect> children.
 public class FBuff
 {
 	protected string mName;

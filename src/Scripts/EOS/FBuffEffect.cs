@@ -1,9 +1,6 @@
 using System.Xml;
 using UnityEngine;
 
-// One effect of a buff or a bonus card: <Effect Type="Speed" Value="1.5" Floor="true"/>.
-// Speed multiplies the hero's speed; Discount takes Value percent off the cost of cards.
-// Floor: the effect lasts for one floor only.
 public class FBuffEffect
 {
 	public enum Types

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 
-// The level's floors and the room prefabs (under Prefabs/Rooms) on each, left to right:
-// <Floors FloorHeight="12" RoomWidth="24"><Floor><Room Prefab="RoomStart"/>...</Floor>...</Floors>.
 public class FFloorDescriptionManager
 {
 	protected List<List<GameObject>> mFloors = new List<List<GameObject>>();

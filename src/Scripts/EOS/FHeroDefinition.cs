@@ -1,7 +1,6 @@
 using System.Xml;
 using UnityEngine;
 
-// A playable hero: <Hero ID="0" Name="Frank" VisibleName="Frank" BodyShot="..." Prefab="Frank" PrevID="1" NextID="1"/>.
 public class FHeroDefinition
 {
 	protected int mID;

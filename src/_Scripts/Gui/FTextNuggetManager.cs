@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 
-// Named game texts; several nuggets may share a name (e.g. the tips): <Nugget Name="Tip" Text="..."/>.
 public class FTextNuggetManager
 {
 	protected Dictionary<string, List<string>> mNuggets = new Dictionary<string, List<string>>();

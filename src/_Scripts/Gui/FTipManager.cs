@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-// The loading tips (text nuggets named "Tip"), given in turn.
 public class FTipManager
 {
 	protected static List<string> mTips = new List<string>();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 
-// Names the range ("bucket") an amount falls in, for analytics.  A bucket set lists its lower bounds.
 public class FBucketer
 {
 	protected static Dictionary<string, int[]> mBuckets = new Dictionary<string, int[]>();

@@ -1,4 +1,3 @@
-// Random numbers; a seeded instance gives the same sequence every time.
 public class FRandom
 {
 	protected System.Random mRandom;
@@ -25,7 +24,7 @@ public class FRandom
 		{
 			return min;
 		}
-		return (int)mRandom.NextInt64(min, (long)max + 1);
+		return min + (int)(mRandom.NextDouble() * ((long)max - min + 1));
 	}
 
 	// max is included
@@ -35,7 +34,7 @@ public class FRandom
 		{
 			return min;
 		}
-		return (uint)mRandom.NextInt64(min, (long)max + 1);
+		return min + (uint)(mRandom.NextDouble() * ((ulong)max - min + 1));
 	}
 
 	// max is excluded

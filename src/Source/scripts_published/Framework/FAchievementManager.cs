@@ -1,4 +1,3 @@
-// The game service's achievements (Amazon GameCircle / Google Play games on the Java side).
 public class FAchievementManager
 {
 	public static void Init()

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
-// Interstitials and rating requests, spaced by game time (time played) and calendar time, in seconds.
-// Until the player is a regular (enough sessions, or enough game time) the early-ad spacing applies.
 public class FAdManager : MonoBehaviour
 {
 	public static float GameTimeBetweenRatingRequests = 1800f;

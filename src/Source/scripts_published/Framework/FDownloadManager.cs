@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using UnityEngine;
 
-// Downloads with WWW on the plug-in relay; cached copies in persistentDataPath are served for ttl seconds.
 public class FDownloadManager
 {
 	protected static string mCachePath;

@@ -1,4 +1,3 @@
-// Signs in to the game service (Amazon GameCircle / Google Play games) on the Java side.
 public class FGameCircle
 {
 	public static void Init()

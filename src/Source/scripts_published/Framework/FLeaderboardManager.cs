@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The game service's leaderboard (Amazon GameCircle / Google Play games on the Java side).
 public class FLeaderboardManager
 {
 	protected static List<FScoreEntry> mScores = new List<FScoreEntry>();

@@ -4,7 +4,6 @@ using System.IO;
 using System.Xml;
 using UnityEngine;
 
-// The news feed (FConfig.NewsURL, relative to the app's data folder) and which items are unread.
 public class FNewsManager
 {
 	public const float cSecondsBetweenUpdates = 600f;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The object the phone's Java side sends its messages to, and the way to call it.
 public class FPluginRelay : MonoBehaviour
 {
 	public static readonly AndroidJavaClass Java = new AndroidJavaClass("com.dordelin.monstercrew.MonsterCrewApplication");

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// While its object is active, FCamera frames CameraPosition (FGameScreen.Announcement).
 public class FAnnouncement : MonoBehaviour
 {
 	public Vector3 CameraPosition;

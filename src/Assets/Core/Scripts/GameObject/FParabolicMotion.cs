@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Flies its object on a parabola to FinalPosition in FlightTime, peaking at MaxHeight (a height; taken above the
-// higher end when below both); its collectable becomes collectable after CollectableDelay, then goes to AutoMagnetTarget.
 public class FParabolicMotion : MonoBehaviour
 {
 	public Vector3 FinalPosition;

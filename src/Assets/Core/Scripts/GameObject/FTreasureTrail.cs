@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A trail of FCollectableTreasureTrail pieces (its children): collecting them all pays RewardCoins;
-// missing one makes the others die in turn from it.
 public class FTreasureTrail : MonoBehaviour
 {
 	public int RewardCoins = 25;

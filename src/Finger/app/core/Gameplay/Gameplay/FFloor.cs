@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// One floor of the level; its rooms are its children.
 public class FFloor : MonoBehaviour
 {
 	public float Elevation

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// What loot an FSpawnByLootTable target takes (prefab names; none: anything) and its offset from the target.
 public class FLootTargetInfo : MonoBehaviour
 {
 	public string[] AllowedPrefabs;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Where a mob stands: the floor under it.
 public class FMobController : MonoBehaviour
 {
 	protected bool mGroundedHeightValid;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 
-// Picks Count (or MinCount..MaxCount) times among weighted entries: a prefab, a nested table, or nothing (neither set).
-// An entry may apply only to floors MinFloor..MaxFloor of the level being generated.
 public class FLootTable
 {
 	protected class Entry
