@@ -247,7 +247,7 @@ public class BootAndDataTests
 			{
 				q.Complete = false;
 			}
-			GameObject magnetCoin = new GameObject("CoinAutoMagnet(Clone)");
+			GameObject magnetCoin = FObjectManager.GetObject("CoinAutoMagnet");
 			FApp.StatManager.Event(magnetCoin, FStat.StatAction.Collect);
 			Object.DestroyImmediate(magnetCoin);
 			FApp.StatManager.Event(Resources.Load("Prefabs/Collectables/Token") as GameObject, FStat.StatAction.Collect, 2);

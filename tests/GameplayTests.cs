@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -446,5 +447,19 @@ public class GameplayTests
 		sounds.StopExistSound("Nothing");
 		Assert.Equal(new[] { "Exist sound over-released!", "Tried to remove ref on sound set that had none: Nothing" }, Player.Errors);
 		Game.ToMainMenu();
+	}
+
+	[Fact]
+	public void ChestLootCountsAndTheQuestCompletesInPlay()
+	{
+		Play(_ =>
+		{
+			Dictionary<string, FStat> stats = FApp.StatManager.Stats;
+			Game.Run("touch Collector TreasureChestSpawner/TreasureChest(Clone)", "frames 10");
+			int count = Enumerable.Range(0, 5).Count(i => GameObject.Find("TreasureChestLoot" + i) != null);
+			Game.Run("frames 180");
+			Assert.Equal(new[] { 1, count }, new[] { stats["ChestsOpened"].Value, stats["CoinsCollected"].Value + stats["TokensCollected"].Value });
+			Assert.Contains("Text: The Crypt: Play your first game (Complete!)", Game.Run("press GameScreen ButtonPause", "show QuestSummaryBar"));
+		});
 	}
 }

@@ -45,17 +45,20 @@ public class FStatManager
 		return success;
 	}
 
-	// An action on an object (or none); the object is known by its prefab's name.
+	// An action on an object (or none); the object is known by its kind (FTypeManager), not its name: loot is renamed.
 	public void Event(GameObject obj, FStat.StatAction action, int count = 1)
 	{
-		string name = null;
-		if (obj != null)
+		foreach (FStat stat in Stats.Values)
 		{
-			name = obj.name.Replace("(Clone)", string.Empty).Replace("AutoMagnet", string.Empty);
+			if (stat.Action == action && !string.IsNullOrEmpty(stat.Target) && FTypeManager.IsType(obj, FTypeManager.GetTypeByName(stat.Target)))
+			{
+				stat.Value += count;
+			}
 		}
-		StringEvent(name, action, count);
+		StringEvent(null, action, count);
 	}
 
+	// an action on a string (or none); the current quest completes when its goal is reached
 	public void StringEvent(string text, FStat.StatAction action, int count)
 	{
 		foreach (FStat stat in Stats.Values)
@@ -64,6 +67,11 @@ public class FStatManager
 			{
 				stat.Value += count;
 			}
+		}
+		FQuest quest = FApp.QuestManager.CurrentQuest;
+		if (quest != null && quest.GoalReached)
+		{
+			quest.Complete = true;
 		}
 	}
 
