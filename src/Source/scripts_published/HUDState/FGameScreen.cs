@@ -98,6 +98,7 @@ public class FGameScreen : FScreen
 			ButtonBar.TurnOff();
 		}
 		NGUITools.SetActive(ButtonBar.ExtraLifeBar.gameObject, false);
+		NGUITools.SetActive(KilledBar.gameObject, false);
 		NGUITools.SetActive(ButtonBar.DeathText.gameObject, true);
 		NGUITools.SetActive(ButtonBar.StoreButton, true);
 		NGUITools.SetActive(ButtonBar.PlayAgainButton, true);
@@ -108,6 +109,7 @@ public class FGameScreen : FScreen
 	{
 		StopCountdown();
 		CloseButtonBar();
+		NGUITools.SetActive(ElevatorPanel.gameObject, false);
 		if (FApp.World != null && FApp.World.Active)
 		{
 			FApp.World.FinishGame(FWorld.GameOverReason.Quit);

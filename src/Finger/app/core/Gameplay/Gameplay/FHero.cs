@@ -159,6 +159,7 @@ public class FHero : MonoBehaviour
 				mRiding = false;
 				++mFloorID;
 				mHorizontalDirection = -mHorizontalDirection;
+				FApp.HUD.GameScreen.ElevatorPanel.TurnOff();
 			}
 		}
 		else
@@ -167,6 +168,10 @@ public class FHero : MonoBehaviour
 			float remaining = Mathf.Abs(end - position.x);
 			float step = Mathf.Min(Speed * Time.deltaTime, remaining);
 			mRiding = step >= remaining;
+			if (mRiding)
+			{
+				FApp.HUD.GameScreen.ElevatorPanel.TurnOn();
+			}
 			position.x = mRiding ? end : position.x + mHorizontalDirection.x * step;
 			mHorizontalDistanceTravelled += step;
 		}
@@ -272,6 +277,7 @@ public class FHero : MonoBehaviour
 			if (FApp.HUD != null)
 			{
 				FApp.HUD.GameScreen.ButtonBar.TurnOn(FButtonBar.Modes.Death);
+				FApp.HUD.GameScreen.KilledBar.TurnOn();
 			}
 		}
 	}
