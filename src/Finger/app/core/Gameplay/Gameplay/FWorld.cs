@@ -246,7 +246,7 @@ public class FWorld : MonoBehaviour
 		return true;
 	}
 
-	// banks the run's coins (the piggy bank's too) and saves; only the first call counts
+	// banks the run's coins (the piggy bank's too), saves and posts the score (floor x 100); only the first call counts
 	public void FinishGame(GameOverReason reason)
 	{
 		if (mFinished || mHero == null)
@@ -258,6 +258,7 @@ public class FWorld : MonoBehaviour
 		mActive = false;
 		FApp.CurrentPlayerData.Coins += mHero.Coins + mHero.PiggyBankCoins;
 		FApp.CurrentPlayerData.Save();
+		FFacebook.PostHighScore(Mathf.RoundToInt(mHero.GetGranularFloor() * 100));
 		Log("Game over (" + reason + ") on floor " + mHero.GetGranularFloor().ToString("F2") + " with " + mHero.Coins + " coins and " + mHero.PiggyBankCoins + " in the piggy bank, time " + GetGameTimeString());
 	}
 }
