@@ -441,6 +441,7 @@ public class FApp
 		StatManager = FStatManager.CreateFromXmlFile("Stats");
 		QuestManager = FQuestManager.CreateFromXmlFile("Quests");
 		LootTableManager = FLootTableManager.CreateFromXmlFile("Loot");
+		FloorDescriptionManager = FFloorDescriptionManager.CreateFromXmlFile("Floors");
 		UpgradeManager = FUpgradeManager.CreateFromXmlFile("Upgrades");
 		BuffManager = FBuffManager.CreateFromXmlFile("Buffs");
 		SoundManager = FSoundManager.CreateFromXmlFile("SoundSets");

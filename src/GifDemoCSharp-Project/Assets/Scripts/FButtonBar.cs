@@ -219,7 +219,7 @@ public class FButtonBar : FPanel
                 }
                 else
                 {
-                    int percent = Mathf.CeilToInt((FApp.Hero.NumberNukeStomps / FApp.Hero.NukeStompTarget) * 100.0f);
+                    int percent = Mathf.CeilToInt((FApp.Hero.NumberNukeStomps * 100.0f) / FApp.Hero.NukeStompTarget);
                     NukeProgressText.text = "Bomb Power at " + percent + "%";
                 }
             }

@@ -321,7 +321,7 @@ public class FSoundManager
 
         if (soundSet == null) return null;
 
-        FAudioHelper aud = soundSet.PlayAtPoint(position, volume * EffectVolume, pitch, looping, selfDestruct);
+        FAudioHelper aud = soundSet.PlayAtPoint(position, volume, pitch, looping, selfDestruct);
         return aud;
     }
 
