@@ -299,7 +299,7 @@ public class MenuTests
 		Assert.Equal(new[] { "FrankFanClub" }, Packs());
 		Hud.TurnOnBonusCardScreen("TabResource");
 		Assert.Equal(new[] { "CoinPack", "TokenPack", "TokenPackMoney", "FrankFanClub" }, Packs());
-		Assert.Contains(Grid + "2/Locked [Lock]", Game.Run("show " + Grid + "2"));
+		Assert.Contains(Grid + "2/Cost: Purchase", Game.Run("show " + Grid + "2"));
 		Hud.TurnOnBonusCardScreen("ExtraLifePOP");
 		Assert.Equal(new[] { "ExtraLifePOP", "ExtraLifeBundle", "FrankFanClub" }, Packs());
 		Assert.Contains("UpgradeText: Buy an Extra Life Zap.  You have ", Game.Run("show BonusPopup"));

@@ -52,7 +52,7 @@ public class ServiceTests
 		}
 		finally
 		{
-			FStorekit.SetAllPricing("Failed", false);
+			FStorekit.SetAllPricing("Purchase", true);
 		}
 	}
 

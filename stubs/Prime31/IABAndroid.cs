@@ -1,11 +1,12 @@
-// Stand-in for Prime31's IABAndroid (Google Play billing): no billing service here, so purchases are cancelled and restores fail.
+// Stand-in for Prime31's IABAndroid (Google Play billing): billing is supported, but nothing is paid here: every purchase is cancelled
+// and every restore fails (only a test's own call raises a success).
 using UnityEngine;
 
 public static class IABAndroid
 {
 	public static void init(string publicKey)
 	{
-		Player.UnitySendMessage("IABAndroidManager", "billingSupported", "false");
+		Player.UnitySendMessage("IABAndroidManager", "billingSupported", "true");
 	}
 
 	public static void purchaseProduct(string productId)
