@@ -61,6 +61,8 @@ public class FParabolicMotion : MonoBehaviour
 		mTime = -1;
 		if (AutoMagnetTarget != null && collectable != null)
 		{
+			// the magnet takes it: the collector must not take it again
+			collectable.IsCollectable = false;
 			collectable.Collect(AutoMagnetTarget);
 		}
 		if (DestroyWhenDone)
