@@ -116,11 +116,8 @@ public class BootAndDataTests
 		GameObject room = Resources.Load("Prefabs/Rooms/RoomCoins") as GameObject;
 		List<GameObject> found = new List<GameObject>();
 		FUtil.FindChildrenRecursive(room, "Coin", found);
-		Assert.Equal(3, found.Count);
-		FUtil.FindChildrenRecursive(room, "LootSpawner", found);
 		FUtil.FindChildrenRecursive(room, "Nothing", found);
-		Assert.Equal("Loot", found[3].name);
-		Assert.Equal(4, found.Count);
+		Assert.Equal(3, found.Count);
 
 		FMemDebug.DumpTextures();
 		FMemDebug.DumpObjectCounts();

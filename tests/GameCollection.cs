@@ -19,21 +19,50 @@ public class Game
 		Run(() => Host.Boot(DataPath));
 	}
 
-	// Back to the main menu with no popup open and no game running.
+	// Back to the main menu with no popup open and no game running: a game is left by its Main Menu button and brings the menu back.
 	public static void ToMainMenu()
 	{
+		FHUD hud = FApp.HUD;
 		if (FApp.World != null)
 		{
-			FApp.HUD.GameScreen.ButtonMainMenu();
+			hud.GameScreen.ButtonMainMenu();
 			Host.Frames(2);
+			Assert.Null(FApp.World);
+			Assert.Same(hud.MainMenu, hud.TopScreen);
+			Assert.True(hud.MainMenu.On);
 		}
-		FHUD hud = FApp.HUD;
 		foreach (Component popup in new Component[] { hud.OkPanel, hud.POPPanel, hud.WaitPanel, hud.RestorePurchasesPanel, hud.CreditsPanel, hud.AboutPanel, hud.NewsPanel, hud.DebugFileEditor, hud.BonusCardScreen.BonusPopup })
 		{
 			popup.gameObject.SetActive(false);
 		}
 		hud.AddScreen(hud.MainMenu, true);
 		Host.Frames(2);
+	}
+
+	// A new player (news read) in a data folder of its own, at the main menu; nothing the test does logs an error.
+	// The saved player is loaded back after.
+	public static void NewPlayer(Action test)
+	{
+		ToMainMenu();
+		FApp.CurrentPlayerData.Save();
+		string path = Application.persistentDataPath;
+		Application.persistentDataPath = Path.Combine(path, "new");
+		Directory.CreateDirectory(Application.persistentDataPath);
+		File.Delete(PreviewLabs.PlayerPrefs.GetFilename());
+		FNewsManager.Items.ForEach(n => n.Read = true);
+		try
+		{
+			FApp.CurrentPlayerData.Load();
+			ToMainMenu();
+			Assert.DoesNotMatch("(?m)^(Error|Exception): ", Run(test));
+		}
+		finally
+		{
+			ToMainMenu();
+			Application.persistentDataPath = path;
+			FApp.CurrentPlayerData.Load();
+			ToMainMenu();
+		}
 	}
 
 	// Runs host commands as a user types them; returns what they printed (also passed on to an enclosing Run).

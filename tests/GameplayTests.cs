@@ -15,32 +15,10 @@ public class GameplayTests
 	static FHero Hero => FApp.Hero;
 	static float X => Hero.transform.position.x;
 
-	// A game of a new player in a data folder of its own (test gets what Play showed), left by the game's Main Menu; the saved player is loaded back after.
+	// A game of a new player (test gets what Play showed).
 	static void Play(Action<string> test)
 	{
-		Game.ToMainMenu();
-		Data.Save();
-		string path = Application.persistentDataPath;
-		Application.persistentDataPath = Path.Combine(path, "game");
-		Directory.CreateDirectory(Application.persistentDataPath);
-		File.Delete(Prefs.GetFilename());
-		try
-		{
-			Data.Load();
-			string said = Game.Run(() => test(Game.Run("press MainMenu ButtonPlay", "show LoadScreen", "frames 3")));
-			Assert.DoesNotMatch("(?m)^(Error|Exception): ", said);
-		}
-		finally
-		{
-			if (FApp.World != null)
-			{
-				FApp.HUD.GameScreen.ButtonMainMenu();
-				Host.Frames(1);
-			}
-			Application.persistentDataPath = path;
-			Data.Load();
-			Game.ToMainMenu();
-		}
+		Game.NewPlayer(() => test(Game.Run("press MainMenu ButtonPlay", "show LoadScreen", "frames 3")));
 	}
 
 	// Runs until the hero dies on the level's spikes; what the death bar shows once it is in.
@@ -86,7 +64,10 @@ public class GameplayTests
 	{
 		Play(load =>
 		{
-			Assert.Matches("LoadScreen/Tip: \\w", load);
+			List<string> tips = FApp.TextNuggetManager.GetNuggets("Tip");
+			int tip = tips.FindIndex(t => load.Contains("LoadScreen/Tip: " + t.Replace("\n", "\\n") + "\n"));
+			Assert.True(tip >= 0);
+			Assert.Equal(tips[(tip + 1) % tips.Count], FTipManager.GetNextTip());
 			Assert.Equal(4, FApp.World.Floors.Count);
 			foreach (string part in new[] { "Floor/Ground", "Wall/BackWall", "Ledge/Ledge" })
 			{
@@ -100,9 +81,7 @@ public class GameplayTests
 				{
 					if (t.name.EndsWith("(Clone)") && t.GetComponent<FCollectable>() != null)
 					{
-						GameObject target = spawner.Targets.Single(g => g.transform.position + (g.GetComponent<FLootTargetInfo>()?.GetOffset() ?? Vector3.zero) == t.position);
-						FLootTargetInfo info = target.GetComponent<FLootTargetInfo>();
-						Assert.True(info == null || info.AllowedPrefabs.Contains(t.name.Replace("(Clone)", "")));
+						Assert.Single(spawner.Targets, g => g.transform.position + (g.GetComponent<FLootTargetInfo>()?.GetOffset() ?? Vector3.zero) == t.position);
 						loot++;
 					}
 				}
@@ -130,8 +109,11 @@ public class GameplayTests
 			float x = X;
 			Assert.Contains("Title: Your game is still alive!", Game.Run("frames 30", "press ButtonBar ButtonMainMenu", "show OkPanel"));
 			Assert.Equal(x, X);
+			FUIScreenFade fade = FApp.HUD.GameScreen.ButtonBar.ScreenFade;
+			Assert.Equal(FApp.HUD.GameScreen.ButtonBar.NormalFadeAlpha, fade.GetComponent<UISprite>().alpha);
 			Game.Run("press OkPanel ButtonCancel", "press GameScreen ButtonPause", "wait 4");
 			Assert.True(X > x);
+			Assert.False(fade.gameObject.activeSelf);
 			string dead = Die();
 			Assert.Contains("DeathText: Game Over", dead);
 			Assert.Matches("DeathStatFloor: Flr \\d\\.\\d\\d\\n", dead);

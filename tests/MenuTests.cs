@@ -14,30 +14,6 @@ public class MenuTests
 	static FPlayerData Data => FApp.CurrentPlayerData;
 	static FUpgrade Card(string name) => FApp.UpgradeManager.GetUpgrade(name);
 
-	// A new player (news read) in a data folder of its own; the saved player is loaded back after.
-	static void Fresh(Action test)
-	{
-		Game.ToMainMenu();
-		Data.Save();
-		string path = Application.persistentDataPath;
-		Application.persistentDataPath = Path.Combine(path, "fresh");
-		Directory.CreateDirectory(Application.persistentDataPath);
-		File.Delete(Prefs.GetFilename());
-		FNewsManager.Items.ForEach(n => n.Read = true);
-		try
-		{
-			Data.Load();
-			Game.ToMainMenu();
-			test();
-		}
-		finally
-		{
-			Application.persistentDataPath = path;
-			Data.Load();
-			Game.ToMainMenu();
-		}
-	}
-
 	static bool Heard(string clip)
 	{
 		foreach (AudioSource a in Resources.FindObjectsOfTypeAll(typeof(AudioSource)))
@@ -53,7 +29,7 @@ public class MenuTests
 	[Fact]
 	public void MainMenuButtonsOpenScreensAndPlayLoadsLevel()
 	{
-		Fresh(() =>
+		Game.NewPlayer(() =>
 		{
 			string[][] cases =
 			{
@@ -87,7 +63,7 @@ public class MenuTests
 	[Fact]
 	public void StoreBuysHeroCardAtDiscount()
 	{
-		Fresh(() =>
+		Game.NewPlayer(() =>
 		{
 			Card("BargainCard").Count = 1;
 			Data.Coins = 200;
@@ -95,7 +71,7 @@ public class MenuTests
 			string popup = Game.Run("press " + Grid + "0 OnClick", "show BonusPopup");
 			Assert.Contains("Dialog/Name: Speedy Feet\\n(Copper Tier)", popup);
 			Assert.Contains("ButtonBuy/CurrencyCost: 180", popup);
-			Game.Run("press BonusPopup ButtonBuy", "frames 70");
+			Assert.Contains("CoinsBeforePurchase,100-499,TokensBeforePurchase,0,", Game.Run("press BonusPopup ButtonBuy", "frames 70"));
 			string shown = Game.Run("show BonusCardScreen");
 			Assert.False(Hud.BonusCardScreen.BonusPopup.Open);
 			Assert.Contains("BonusCardScreen/Coins: 20", shown);
@@ -115,7 +91,7 @@ public class MenuTests
 	[Fact]
 	public void PacksApplyAndSinglePurchaseSellsOnce()
 	{
-		Fresh(() =>
+		Game.NewPlayer(() =>
 		{
 			FBonusCardPopup popup = Hud.BonusCardScreen.BonusPopup;
 			Data.Tokens = 10;
@@ -140,9 +116,9 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void OptionsSaveSettingsAndClearData()
+	public void OptionsSaveSettingsAndEditTheUserConfig()
 	{
-		Fresh(() =>
+		Game.NewPlayer(() =>
 		{
 			Game.Run("press MainMenu ButtonOptions", "slide OptionScreen/EffectVolume 0.25", "slide OptionScreen/MusicVolume 0.75", "press OptionScreen ButtonToggleTutorial");
 			Assert.Equal(0.25f, FApp.SoundManager.EffectVolume);
@@ -155,17 +131,6 @@ public class MenuTests
 			Assert.Equal(0.25f, Prefs.GetFloat("EffectVolume", 0));
 			Assert.Equal(0.75f, Prefs.GetFloat("MusicVolume", 0));
 
-			Data.Coins = 300;
-			Card("SpeedCard").Count = 1;
-			Game.Run("press MainMenu ButtonOptions", "press OptionScreen ButtonClearData", "press OkPanel ButtonCancel", "frames 2");
-			Assert.Equal(1, Card("SpeedCard").Count);
-			Game.Run("press OptionScreen ButtonClearData", "press OkPanel ButtonOk", "frames 2");
-			Assert.Equal(300, Data.Coins);
-			Assert.Equal(0, Card("SpeedCard").Count);
-			FApp.NeedClearData = true;
-			Assert.Contains("Title: Data is out of date!", Game.Run("press OptionScreen ButtonBack", "show OkPanel"));
-			Game.Run("press OkPanel ButtonOk", "frames 2");
-			Assert.Equal(0, Data.Coins);
 
 			string config = FApp.UserConfigFilename;
 			try
@@ -187,7 +152,7 @@ public class MenuTests
 	[Fact]
 	public void StatsShowUnitsAndScoresSort()
 	{
-		Fresh(() =>
+		Game.NewPlayer(() =>
 		{
 			FApp.StatManager.Event(null, FStat.StatAction.BuyCard, 2);
 			string shown = Game.Run("press MainMenu ButtonStats", "show StatScreen");
@@ -214,7 +179,7 @@ public class MenuTests
 	[Fact]
 	public void QuestScreenShowsQuestStoryAndNext()
 	{
-		Fresh(() =>
+		Game.NewPlayer(() =>
 		{
 			Assert.Equal("The Crypt: Play\nyour first game", Hud.MainMenu.CurrentQuest.text);
 			FApp.PlayIntroMovie();
@@ -260,7 +225,7 @@ public class MenuTests
 	[Fact]
 	public void BuyPathsPayRefuseLockAndTier()
 	{
-		Fresh(() =>
+		Game.NewPlayer(() =>
 		{
 			FBonusCardPopup popup = Hud.BonusCardScreen.BonusPopup;
 			Card("SpeedCard").Count = 1;

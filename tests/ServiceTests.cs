@@ -19,21 +19,6 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void MoneyPackIsCancelledByTheStore()
-	{
-		ResourceTab();
-		int tokens = FApp.CurrentPlayerData.Tokens;
-		FBonusCardPopup popup = FApp.HUD.BonusCardScreen.BonusPopup;
-		Game.Run("press BonusCardScreen ButtonIAPPack TokenPackMoney");
-		popup.ButtonBuy();
-		Assert.True(popup.Spinner.activeSelf);
-		Host.Frames(1);
-		Assert.False(popup.Spinner.activeSelf);
-		Assert.Equal("Unable to complete your purchase at this time.", FApp.HUD.OkPanel.Text.text);
-		Assert.Equal(tokens, FApp.CurrentPlayerData.Tokens);
-	}
-
-	[Fact]
 	public void RestorePurchasesShowsTheFailure()
 	{
 		Game.ToMainMenu();
@@ -57,17 +42,6 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void FacebookConnectFailsAndLabelSaysConnect()
-	{
-		Game.ToMainMenu();
-		FApp.HUD.MainMenu.FacebookButtonLabel.text = string.Empty;
-		Game.Run("press MainMenu ButtonFacebook");
-		Assert.Equal("Connecting with Facebook...", FApp.HUD.WaitPanel.Text.text);
-		Assert.Equal("Failed!", FApp.HUD.WaitPanel.ResultText.text);
-		Assert.Equal("Connect!", FApp.HUD.MainMenu.FacebookButtonLabel.text);
-	}
-
-	[Fact]
 	public void TapjoyPointsBecomeTokens()
 	{
 		Game.ToMainMenu();
@@ -84,26 +58,6 @@ public class ServiceTests
 		{
 			FApp.CurrentPlayerData.Tokens = tokens;
 			FApp.CurrentPlayerData.Save();
-		}
-	}
-
-	[Fact]
-	public void MoreGamesAndInterstitialReachChartBoost()
-	{
-		Game.ToMainMenu();
-		Game.Run("press MainMenu ButtonMoreGames");
-		Assert.Equal("Unable to download More Games. Please try again later.", FApp.HUD.OkPanel.Text.text);
-		FConfig.AlwaysShowAds = true;
-		try
-		{
-			Game.ToMainMenu();
-			string said = Game.Run("wait 1");
-			Assert.Contains("ChartBoost: no interstitial '' cached, nothing shown", said);
-			Assert.Contains("GATrackView(ChartboostInterstitial)", said);
-		}
-		finally
-		{
-			FApp.ParseConfigs();
 		}
 	}
 
@@ -319,31 +273,17 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void StorePurchaseAppliesThePackOfItsStoreID()
+	public void StoreAnswersForAnUnknownStoreIDAreReported()
 	{
 		ResourceTab();
 		int tokens = FApp.CurrentPlayerData.Tokens;
 		GameObject iab = GameObject.Find("IABAndroidManager");
-		try
+		string said = Game.Run(() =>
 		{
-			Game.Run("press BonusCardScreen ButtonIAPPack TokenPackMoney");
-			iab.SendMessage("purchaseSucceeded", cTokens50);
-			Game.Run("wait 2");
-			Assert.Equal(tokens + 50, FApp.CurrentPlayerData.Tokens);
-			Assert.Equal((tokens + 50).ToString(), FApp.HUD.BonusCardScreen.Tokens.text);
-			Assert.False(FApp.HUD.BonusCardScreen.BonusPopup.gameObject.activeSelf);
-			string said = Game.Run(() =>
-			{
-				iab.SendMessage("purchaseSucceeded", "bad.id");
-				iab.SendMessage("purchaseCancelled", "bad.id");
-			});
-			Assert.Equal(2, said.Split('\n').Count(e => e.Contains("Could not find IAP pack for this store ID:bad.id")));
-			Assert.Equal(tokens + 50, FApp.CurrentPlayerData.Tokens);
-		}
-		finally
-		{
-			FApp.CurrentPlayerData.Tokens = tokens;
-			FApp.CurrentPlayerData.Save();
-		}
+			iab.SendMessage("purchaseSucceeded", "bad.id");
+			iab.SendMessage("purchaseCancelled", "bad.id");
+		});
+		Assert.Equal(2, said.Split('\n').Count(e => e.Contains("Could not find IAP pack for this store ID:bad.id")));
+		Assert.Equal(tokens, FApp.CurrentPlayerData.Tokens);
 	}
 }

@@ -35,22 +35,6 @@ public class IABAndroidManager : MonoBehaviour
 		}
 	}
 
-	public void purchaseFailed(string productId)
-	{
-		if (purchaseFailedEvent != null)
-		{
-			purchaseFailedEvent(productId, "");
-		}
-	}
-
-	public void transactionsRestored(string empty)
-	{
-		if (transactionsRestoredEvent != null)
-		{
-			transactionsRestoredEvent();
-		}
-	}
-
 	public void transactionRestoreFailed(string error)
 	{
 		if (transactionRestoreFailedEvent != null)

@@ -1,7 +1,6 @@
 using System.Xml;
 using UnityEngine;
 
-// A story quest, done when its stat reaches its goal: <Quest Name="..." VisibleName="..." Stat="GamesPlayed" Goal="3" StoryImage="..."/>.
 public class FQuest
 {
 	protected int mID;

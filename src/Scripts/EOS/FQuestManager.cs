@@ -3,7 +3,6 @@ using System.Xml;
 using UnityEngine;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
-// The quests in story order, by chapter: <Chapter Name="..."><Quest .../></Chapter>.  The current quest is the first not complete.
 public class FQuestManager
 {
 	protected List<FQuest> mQuests = new List<FQuest>();

@@ -1,8 +1,6 @@
 using System.Xml;
 using UnityEngine;
 
-// A counter of one action: <Stat Name="CoinsCollected" Action="Collect" Target="Coin" VisibleName="Coins Collected" .../>.
-// Target, when set, limits it to one kind of object (FTypeManager) or one string (e.g. a card for HaveCard).
 public class FStat
 {
 	public enum StatAction

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// A kind of game object, recognised by a test on the object.
 public class FType
 {
 	public static readonly FType Unknown = new FType("Unknown", null);

@@ -4,11 +4,9 @@ public class FTypeManager
 {
 	protected static FType[] mTypes = new FType[]
 	{
-		new FType("Collectable", obj => obj.GetComponent<FCollectable>() != null),
 		new FType("Coin", obj => obj.GetComponent<FCollectableCoin>() != null && obj.GetComponent<FCollectableCoin>().CoinAmount > 0),
 		new FType("Token", obj => obj.GetComponent<FCollectableCoin>() != null && obj.GetComponent<FCollectableCoin>().TokenAmount > 0),
 		new FType("TreasureChest", obj => obj.GetComponent<FCollectableTreasureChest>() != null),
-		new FType("LootSpawner", obj => obj.GetComponent<FSpawnByLootTable>() != null),
 	};
 
 	public static FType GetTypeByName(string name)

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The hero: runs along its floor, rides the elevator at the floor's end up to the next one and turns;
-// collects coins, takes damage (a hazard's trigger) and dies, and stomps what is near.
 public class FHero : MonoBehaviour
 {
 	public float RunSpeed = 6;

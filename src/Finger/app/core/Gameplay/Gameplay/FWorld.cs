@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The level: builds the floors from FApp.FloorDescriptionManager, spawns the chosen hero, keeps the game's time and ends the game.
 public class FWorld : MonoBehaviour
 {
 	public enum GameOverReason
