@@ -76,13 +76,18 @@ public static class LevelScene
 			Crate(room, -9);
 			Torch(room, -8);
 			Torch(room, 8);
-			string[] items = { "Token", "Health", "Buff", "Key", "Time", "Potion", "ExtraLife", "PiggyBank", "TreasureChest" };
+			string[] items = { "Token", "Health", "Buff", "Key", "Time", "Potion", "PiggyBank", "TreasureChest" };
 			for (int i = 0; i < items.Length; ++i)
 			{
 				FSpawner spawner = B.Add<FSpawner>(room, items[i] + "Spawner");
 				spawner.Prefab = Resources.Load("Prefabs/Collectables/" + items[i]) as GameObject;
 				At(spawner.gameObject, -8 + 2 * i, 1);
 			}
+
+			// an extra life when the start room comes again (from the fifth floor on)
+			FSpawnByLootTable life = B.Add<FSpawnByLootTable>(room, "LifeLoot");
+			life.LootTableName = "LifeLoot";
+			life.Targets = new GameObject[] { At(B.Obj("Target", life.gameObject), 8, 1) };
 			return room;
 		});
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Xml;
 using UnityEngine;
 using Xunit;
@@ -21,14 +22,14 @@ public class GameplayTests
 		Game.NewPlayer(() => test(Game.Run("press MainMenu ButtonPlay", "show LoadScreen", "frames 3")));
 	}
 
-	// Runs until the hero dies on the level's spikes; what the death bar shows once it is in.
+	// Runs until the hero dies on the level's spikes; what the death bar shows then.
 	static string Die()
 	{
-		for (int i = 0; i < 120 && FApp.World.Active; i++)
+		for (int i = 0; i < 7200 && FApp.World.Active; i++)
 		{
-			Game.Run("wait 1");
+			Game.Run("frames 1");
 		}
-		return Game.Run("wait 0.5", "show ButtonBar");
+		return Game.Run("show ButtonBar");
 	}
 
 	// What the game logged since the level started.
@@ -117,7 +118,8 @@ public class GameplayTests
 			string dead = Die();
 			Assert.Contains("DeathText: Game Over", dead);
 			Assert.Matches("DeathStatFloor: Flr \\d\\.\\d\\d\\n", dead);
-			Assert.Contains("DeathStatCoins: " + Hero.Coins + "\n", dead);
+			string log = Log();
+			Assert.Contains("DeathStatCoins: " + Regex.Matches(log.Substring(0, log.IndexOf("Hero died")), "Coins \\+\\d+ = (\\d+)").Last().Groups[1].Value + "\n", dead);
 			Assert.Contains("DeathStatDistance: " + Mathf.FloorToInt(Hero.HorizontalDistanceTravelled) + " m", dead);
 			Assert.Contains("DeathStatTime: " + FApp.World.GetGameTimeString(), dead);
 			Assert.Contains("Hero damage 1 from Spikes", Log());
@@ -139,10 +141,12 @@ public class GameplayTests
 	[Fact]
 	public void ExtraLifeContinuesOncePerGameAndIsSoldForTokens()
 	{
+		FApp.NextLevelSeed = 1;
 		Play(_ =>
 		{
-			Assert.Contains("ExtraLifeBar/ButtonContinue/Label: Continue", Die());
-			Assert.True(Data.ExtraLives > 0);
+			FApp.NextLevelSeed = -1;
+			Die();
+			Assert.Contains("ExtraLifeBar/ButtonContinue/Label: Continue", Game.Run("wait 0.5", "show ExtraLifeBar"));
 			Data.ExtraLives = 0;
 			Data.Tokens = 0;
 			Assert.Contains("[java] com.dordelin.monstercrew.MonsterCrewApplication.TwitterShowTweetDialog(I just reached Floor " + Hero.GetGranularFloor().ToString("F2"), Game.Run("press ExtraLifeBar BragToTwitterButton"));
@@ -158,8 +162,11 @@ public class GameplayTests
 			Assert.Equal(2, Data.Tokens);
 			Assert.Equal(0, Data.ExtraLives);
 			Assert.True(X != x);
-			Data.ExtraLives = 1;
-			Assert.Contains("ExtraLifeBar/ButtonContinue/Label: Continue", Die());
+
+			// the start room comes again on the fifth floor with an extra life; it can't bring the hero back twice
+			Die();
+			Assert.Contains("ExtraLifeBar/ButtonContinue/Label: Continue", Game.Run("wait 0.5", "show ExtraLifeBar"));
+			Assert.Equal(1, Data.ExtraLives);
 			Game.Run("press ExtraLifeBar ButtonContinue", "wait 4");
 			Assert.True(Data.ExtraLives > 0);
 			Assert.False(FApp.World.Active);
@@ -182,7 +189,7 @@ public class GameplayTests
 			GameObject loot = GameObject.Find("TreasureChestLoot0");
 			Assert.True(loot.transform.position.y > 1.5f);
 			Assert.False(loot.GetComponent<FCollectable>().IsCollectable);
-			Assert.Equal(new[] { 10, 1 }, new[] { Hero.PiggyBankCoins, Data.ExtraLives });
+			Assert.Equal(10, Hero.PiggyBankCoins);
 			Assert.True(Data.Tokens > 0);
 			Assert.Equal(9, Hero.Speed);
 			Assert.InRange(Seconds(), 12, 13);
