@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using B = Build;
 
-// The level's prefabs (heroes, collectables, particles, gibs, rooms) and its scene "testgenerate2" (camera, world, elevators).
+// The level's prefabs (heroes, collectables, particles, gibs, rooms) and its scene "testgenerate2" (camera, FPS graph, world, elevators).
 public static class LevelScene
 {
 	// the hero's own layer: the collector's line of sight (Layers.Default) passes through the hero
