@@ -58,7 +58,7 @@ public static class HudBuilder
 		qs.StoryPanel = B.Add<FStoryPanel>(g, "StoryPanel", false);
 		qs.StoryPanel.ImagePanel = B.Add<FStoryImagePanel>(qs.StoryPanel.gameObject, "ImagePanel");
 		B.Add<UITexture>(qs.StoryPanel.ImagePanel.gameObject, "Image");
-		Buttons(g, "ButtonBack");
+		Buttons(g, "ButtonBack", "ButtonStory");
 		hud.QuestScreen = qs;
 
 		hud.QuestCompleteScreen = B.Add<FPanel>(root, "QuestCompleteScreen", false);

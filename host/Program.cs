@@ -68,7 +68,6 @@ public static class Host
 			case "press":
 			case "slide":
 			case "type":
-			case "touch":
 				if (target == null)
 				{
 					Console.WriteLine("No active object '" + (words.Length > 1 ? words[1] : string.Empty) + "'.");
@@ -77,7 +76,7 @@ public static class Host
 				Act(words[0], target, words.Length > 2 ? words[2] : string.Empty);
 				break;
 			default:
-				Console.WriteLine("Commands: press OBJECT METHOD [ARG], slide OBJECT VALUE, type OBJECT TEXT, key NAME, touch OBJECT OTHER, frames N, wait SECONDS, show [OBJECT], quit");
+				Console.WriteLine("Commands: press OBJECT METHOD [ARG], slide OBJECT VALUE, type OBJECT TEXT, key NAME, frames N, wait SECONDS, show [OBJECT], quit");
 				return true;
 		}
 		Player.Frame();
@@ -100,19 +99,9 @@ public static class Host
 				listener.onPress(target, false);
 			}
 		}
-		else if (command == "type")
-		{
-			target.GetComponent<UILabel>().text = rest.Replace("\\n", "\n");
-		}
 		else
 		{
-			GameObject other = GameObject.Find(rest);
-			if (other == null || other.collider == null)
-			{
-				Console.WriteLine("No active object '" + rest + "' with a collider.");
-				return;
-			}
-			target.SendMessage("OnTriggerEnter", other.collider, SendMessageOptions.DontRequireReceiver);
+			target.GetComponent<UILabel>().text = rest.Replace("\\n", "\n");
 		}
 	}
 
@@ -147,6 +136,7 @@ public static class Host
 			}
 			UILabel label = w as UILabel;
 			UISprite sprite = w as UISprite;
+			UITexture texture = w as UITexture;
 			if (label != null)
 			{
 				Console.WriteLine(PathOf(w.transform) + ": " + label.text.Replace("\n", "\\n"));
@@ -154,6 +144,11 @@ public static class Host
 			else if (sprite != null)
 			{
 				Console.WriteLine(PathOf(w.transform) + " [" + sprite.spriteName + "]");
+			}
+			else if (texture != null)
+			{
+				Texture image = texture.material.mainTexture;
+				Console.WriteLine(PathOf(w.transform) + " <" + (image != null ? image.name : string.Empty) + ">");
 			}
 		}
 	}

@@ -204,7 +204,10 @@ public class BootAndDataTests
 			player.ResetTutorial(false);
 			FApp.UpgradeManager.GetUpgrade("SpeedCard").Count = 1;
 			player.Save();
-			player.ClearAllExceptPurchases();
+			Game.ToMainMenu();
+			Assert.Contains("OptionScreen/ButtonClearData/", Game.Run("press MainMenu ButtonOptions", "show OptionScreen"));
+			Assert.Contains("Dialog/ButtonYes/Label: Yes", Game.Run("press OptionScreen ButtonClearData", "show OkPanel"));
+			Game.Run("press OkPanel ButtonOk");
 			FPlayerData loaded = Reload();
 			Assert.Equal(new object[] { 50, 3, 2, true, true }, new object[] { loaded.Coins, loaded.Tokens, loaded.ExtraLives, loaded.FrankFanClub, loaded.FirstGameTutorial });
 			Assert.Equal(0, FApp.UpgradeManager.GetUpgrade("SpeedCard").Count);

@@ -19,7 +19,7 @@ public class Game
 		Run(() => Host.Boot(DataPath));
 	}
 
-	// Back to the main menu with no popup open and no game running: a game is left by its Main Menu button and brings the menu back.
+	// Back to the main menu with no popup open and no game running.
 	public static void ToMainMenu()
 	{
 		FHUD hud = FApp.HUD;
@@ -27,9 +27,6 @@ public class Game
 		{
 			hud.GameScreen.ButtonMainMenu();
 			Host.Frames(2);
-			Assert.Null(FApp.World);
-			Assert.Same(hud.MainMenu, hud.TopScreen);
-			Assert.True(hud.MainMenu.On);
 		}
 		foreach (Component popup in new Component[] { hud.OkPanel, hud.POPPanel, hud.WaitPanel, hud.RestorePurchasesPanel, hud.CreditsPanel, hud.AboutPanel, hud.NewsPanel, hud.DebugFileEditor, hud.BonusCardScreen.BonusPopup })
 		{

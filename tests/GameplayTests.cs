@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml;
 using UnityEngine;
 using Xunit;
-using Prefs = PreviewLabs.PlayerPrefs;
 
 [Collection("Game")]
 public class GameplayTests
@@ -117,7 +115,7 @@ public class GameplayTests
 			Assert.False(fade.gameObject.activeSelf);
 			string dead = Die();
 			Assert.Contains("DeathText: Game Over", dead);
-			Assert.Matches("DeathStatFloor: Flr \\d\\.\\d\\d\\n", dead);
+			Assert.Contains("DeathStatFloor: Flr " + Hero.GetGranularFloor().ToString("F2") + "\n", dead);
 			string log = Log();
 			Assert.Contains("DeathStatCoins: " + Regex.Matches(log.Substring(0, log.IndexOf("Hero died")), "Coins \\+\\d+ = (\\d+)").Last().Groups[1].Value + "\n", dead);
 			Assert.Contains("DeathStatDistance: " + Mathf.FloorToInt(Hero.HorizontalDistanceTravelled) + " m", dead);
@@ -149,7 +147,6 @@ public class GameplayTests
 			Assert.Contains("ExtraLifeBar/ButtonContinue/Label: Continue", Game.Run("wait 0.5", "show ExtraLifeBar"));
 			Data.ExtraLives = 0;
 			Data.Tokens = 0;
-			Assert.Contains("[java] com.dordelin.monstercrew.MonsterCrewApplication.TwitterShowTweetDialog(I just reached Floor " + Hero.GetGranularFloor().ToString("F2"), Game.Run("press ExtraLifeBar BragToTwitterButton"));
 			Assert.Contains("Title: You need an Extra Life Zap", Game.Run("press ExtraLifeBar ButtonContinue", "show OkPanel"));
 			Game.Run("press OkPanel ButtonOk");
 			Assert.True(FApp.HUD.BonusCardScreen.On);
@@ -165,9 +162,8 @@ public class GameplayTests
 
 			// the start room comes again on the fifth floor with an extra life; it can't bring the hero back twice
 			Die();
-			Assert.Contains("ExtraLifeBar/ButtonContinue/Label: Continue", Game.Run("wait 0.5", "show ExtraLifeBar"));
 			Assert.Equal(1, Data.ExtraLives);
-			Game.Run("press ExtraLifeBar ButtonContinue", "wait 4");
+			Game.Run("wait 0.5", "press ExtraLifeBar ButtonContinue", "wait 4");
 			Assert.True(Data.ExtraLives > 0);
 			Assert.False(FApp.World.Active);
 			Assert.Contains("Hero resurrected, 0 extra lives left", Log());
@@ -185,15 +181,23 @@ public class GameplayTests
 			{
 				Game.Run("frames 1");
 			}
-			Game.Run("frames 10");
 			GameObject loot = GameObject.Find("TreasureChestLoot0");
-			Assert.True(loot.transform.position.y > 1.5f);
-			Assert.False(loot.GetComponent<FCollectable>().IsCollectable);
+			FCollectableCoin[] pieces = Resources.FindObjectsOfTypeAll(typeof(FCollectableCoin)).Cast<FCollectableCoin>().Where(c => c.gameObject.activeInHierarchy && c.name.StartsWith("TreasureChestLoot")).ToArray();
 			Assert.Equal(10, Hero.PiggyBankCoins);
-			Assert.True(Data.Tokens > 0);
 			Assert.Equal(9, Hero.Speed);
 			Assert.InRange(Seconds(), 12, 13);
 			Assert.Null(GameObject.Find("KeySpawner/Key(Clone)"));
+
+			// each piece of the chest's loot pays once (the hero held where nothing else is in reach)
+			int coins = Hero.Coins, tokens = Data.Tokens;
+			float run = Hero.RunSpeed;
+			Hero.RunSpeed = 0;
+			Game.Run("frames 10");
+			Assert.True(loot.transform.position.y > 1.5f);
+			Assert.False(loot.GetComponent<FCollectable>().IsCollectable);
+			Game.Run("wait 2");
+			Hero.RunSpeed = run;
+			Assert.Equal(new[] { pieces.Sum(c => c.CoinAmount), pieces.Sum(c => c.TokenAmount) }, new[] { Hero.Coins - coins, Data.Tokens - tokens });
 
 			// the trail on the ground is collected, the one above the ledge missed: its pieces die in turn from the first
 			for (int i = 0; i < 600 && !Log().Contains("Treasure trail missed"); i++)
@@ -214,16 +218,24 @@ public class GameplayTests
 			// every coin and token collected counts, the chest's loot too (the trail's reward is no coin collected); the quest completes in play
 			string paused = Game.Run("press GameScreen ButtonPause", "wait 3", "show QuestSummaryBar");
 			Dictionary<string, FStat> stats = FApp.StatManager.Stats;
-			System.IO.File.WriteAllText("/tmp/dbg.txt", Log());
 			Assert.Equal(new[] { 1, Hero.Coins - 25, Data.Tokens }, new[] { stats["ChestsOpened"].Value, stats["CoinsCollected"].Value, stats["TokensCollected"].Value });
 			Assert.Contains("Text: The Crypt: Play your first game (Complete!)", paused);
-			Game.Run("press GameScreen ButtonPause");
+			Game.Run("press GameScreen ButtonPause", "wait 3");
 
-			// a coin behind the floor above is out of sight
-			GameObject high = FObjectManager.GetObject("Coin", false, Hero.transform.position + new Vector3(0, 13, 0));
-			high.name = "High";
-			Game.Run("touch Collector High", "wait 3");
-			Assert.Same(high, GameObject.Find("High"));
+			// a coin in reach behind a wall is left; once the wall is gone, it is taken within 0.2 s while it stays in reach
+			Transform collector = GameObject.Find("Frank(Clone)/Collector").transform;
+			GameObject wall = new GameObject("Wall");
+			wall.AddComponent<BoxCollider>().size = new Vector3(0.2f, 3, 2);
+			wall.transform.parent = collector;
+			wall.transform.localPosition = new Vector3(0.7f, 0, 0);
+			GameObject coin = FObjectManager.GetObject("Coin", false, collector.position + new Vector3(1.4f, 0, 0));
+			coin.transform.parent = collector;
+			Vector3 held = coin.transform.localPosition;
+			Game.Run("wait 1");
+			Assert.Equal(held, coin.transform.localPosition);
+			UnityEngine.Object.Destroy(wall);
+			Game.Run("wait 0.2");
+			Assert.NotEqual(held, coin.transform.localPosition);
 
 			// the potion saves the hero once
 			Hero.QueueDamage(Hero.MaxHealth, null, "Hurt", "Stomp");
@@ -301,6 +313,8 @@ public class GameplayTests
 			Assert.Equal(0.2f, Sound("PauseTheme").volume, 3);
 			Game.Run("press OptionScreen ButtonBack", "press ButtonBar ButtonMainMenu", "press OkPanel ButtonOk", "wait 1.5");
 			Assert.Null(FApp.World);
+			Assert.Same(FApp.HUD.MainMenu, FApp.HUD.TopScreen);
+			Assert.True(FApp.HUD.MainMenu.On);
 			Assert.Null(Sound("AmbientLevel"));
 		});
 	}

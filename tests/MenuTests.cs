@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -182,13 +181,11 @@ public class MenuTests
 		Game.NewPlayer(() =>
 		{
 			Assert.Equal("The Crypt: Play\nyour first game", Hud.MainMenu.CurrentQuest.text);
-			FApp.PlayIntroMovie();
-			string shown = Game.Run("show QuestScreen");
+			Assert.Contains("QuestScreen/ButtonStory/", Game.Run("press MainMenu ButtonQuests", "show QuestScreen"));
+			string shown = Game.Run("press QuestScreen ButtonStory", "show QuestScreen");
 			Assert.Contains("ChapterName: The Crypt", shown);
 			Assert.Contains("QuestName: Play your first game", shown);
-			FStoryImagePanel image = Hud.QuestScreen.StoryPanel.ImagePanel;
-			Assert.True(image.On && image.ImageLoaded);
-			Assert.Equal("QuestImages/Story01", image.LastImageName);
+			Assert.Contains("QuestScreen/StoryPanel/ImagePanel/Image <Story01>", shown);
 			FApp.StatManager.Event(null, FStat.StatAction.GameStart);
 			Game.Run("key Escape", "frames 2");
 			Assert.Equal("The Crypt: Collect 100 Coins", Hud.MainMenu.CurrentQuest.text.Replace('\n', ' '));

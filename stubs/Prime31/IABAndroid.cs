@@ -16,6 +16,6 @@ public static class IABAndroid
 
 	public static void restoreTransactions()
 	{
-		Player.UnitySendMessage("IABAndroidManager", "transactionRestoreFailed", "no billing service on this machine");
+		Player.UnitySendMessage("IABAndroidManager", "transactionRestoreFailed", "nothing is paid on this machine");
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics: colliders are axis-aligned boxes; rays and sphere casts test active colliders'
 // bounds; rigid bodies fall with gravity and take explosion forces; a collider that starts to overlap a trigger
-// sends OnTriggerEnter to both objects, once per contact.
+// sends OnTriggerEnter to both objects, once per contact, then OnTriggerStay to both each frame the contact lasts.
 using System;
 using System.Collections.Generic;
 
@@ -158,6 +158,7 @@ namespace UnityEngine
 			Array.Sort(bounds, sorted, Comparer<Bounds>.Create((a, b) => a.min.y.CompareTo(b.min.y)));
 			HashSet<long> contacts = new HashSet<long>();
 			List<Collider[]> entered = new List<Collider[]>();
+			List<Collider[]> stayed = new List<Collider[]>();
 			for (int i = 0; i < sorted.Length; i++)
 			{
 				for (int j = i + 1; j < sorted.Length && bounds[j].min.y <= bounds[i].max.y; j++)
@@ -166,26 +167,28 @@ namespace UnityEngine
 					{
 						long contact = ((long)Math.Min(sorted[i].mID, sorted[j].mID) << 32) | (uint)Math.Max(sorted[i].mID, sorted[j].mID);
 						contacts.Add(contact);
-						if (!sContacts.Contains(contact))
-						{
-							entered.Add(new Collider[] { sorted[i], sorted[j] });
-						}
+						(sContacts.Contains(contact) ? stayed : entered).Add(new Collider[] { sorted[i], sorted[j] });
 					}
 				}
 			}
 			sContacts = contacts;
 			foreach (Collider[] pair in entered)
 			{
-				Enter(pair[0], pair[1]);
-				Enter(pair[1], pair[0]);
+				Send("OnTriggerEnter", pair[0], pair[1]);
+				Send("OnTriggerEnter", pair[1], pair[0]);
+			}
+			foreach (Collider[] pair in stayed)
+			{
+				Send("OnTriggerStay", pair[0], pair[1]);
+				Send("OnTriggerStay", pair[1], pair[0]);
 			}
 		}
 
-		static void Enter(Collider trigger, Collider other)
+		static void Send(string message, Collider trigger, Collider other)
 		{
 			if (!trigger.mDestroyed && !other.mDestroyed && trigger.gameObject.activeInHierarchy)
 			{
-				trigger.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+				trigger.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

@@ -22,6 +22,11 @@ public class FQuestScreen : FScreen
 		FApp.HUD.RemoveScreen(this, true);
 	}
 
+	public void ButtonStory()
+	{
+		FApp.PlayIntroMovie();
+	}
+
 	public override void TurnOn()
 	{
 		base.TurnOn();

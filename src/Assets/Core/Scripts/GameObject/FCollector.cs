@@ -60,6 +60,8 @@ public class FCollector : MonoBehaviour
 			}
 		}
 		
+		// one that goes when collected is collected once, however long it stays
+		collectable.IsCollectable = !collectable.DestroyWhenCollected;
 		collectable.Collect(CollectorTarget);
 	}
 }
