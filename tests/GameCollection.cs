@@ -22,12 +22,12 @@ public class Game
 	// Back to the main menu with no popup open and no game running.
 	public static void ToMainMenu()
 	{
-		FHUD hud = FApp.HUD;
 		if (FApp.World != null)
 		{
-			hud.GameScreen.ButtonMainMenu();
+			FApp.HUD.GameScreen.ButtonMainMenu();
 			Host.Frames(2);
 		}
+		FHUD hud = FApp.HUD;
 		foreach (Component popup in new Component[] { hud.OkPanel, hud.POPPanel, hud.WaitPanel, hud.RestorePurchasesPanel, hud.CreditsPanel, hud.AboutPanel, hud.NewsPanel, hud.DebugFileEditor, hud.BonusCardScreen.BonusPopup })
 		{
 			popup.gameObject.SetActive(false);
