@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -215,6 +216,22 @@ public class GameplayTests
 			Assert.Null(GameObject.Find("TreasureChestLoot0"));
 			Assert.True(Count("Gib(Clone)") > 0);
 
+			// an aggregator past its count sends its message no more
+			GameObject bonus = new GameObject("Bonus");
+			int sent = 0;
+			FObjectManager.GetEventHandler(bonus).GetObject += () => ++sent;
+			FGameplayEventAggregator aggregator = bonus.AddComponent<FGameplayEventAggregator>();
+			aggregator.TriggerMode = FGameplayEventAggregator.TriggerModes.Collect;
+			aggregator.CompleteCount = 1;
+			aggregator.RecipientMethod = "OnGetObject";
+			aggregator.Objects = new[] { new GameObject("A"), new GameObject("B") };
+			Game.Run("frames 1");
+			foreach (GameObject o in aggregator.Objects)
+			{
+				o.GetComponent<FGameplayEventHandler>().OnCollect(o);
+			}
+			Assert.Equal(1, sent);
+
 			// every coin and token collected counts, the chest's loot too (the trail's reward is no coin collected); the quest completes in play
 			string paused = Game.Run("press GameScreen ButtonPause", "wait 3", "show QuestSummaryBar");
 			Dictionary<string, FStat> stats = FApp.StatManager.Stats;
@@ -335,6 +352,10 @@ public class GameplayTests
 			Assert.Equal(100, frameTimes.Size);
 			Assert.All(frameTimes, t => Assert.Equal(Time.deltaTime, t, 4));
 			Assert.Equal(new Vector2(0.25f, 1), GameObject.Find("Floor0/RoomStart(Clone)/Torch").GetComponent<MeshFilter>().mesh.uv[2]);
+			FSimpleSpriteAnim anim = ScriptableObject.CreateInstance<FSimpleSpriteAnim>();
+			anim.NumFrames = 4;
+			anim.UpdateInfo();
+			Assert.Equal(new[] { 0, 0, 1, 1, 2, 2, 3, 3 }, Enumerable.Range(0, 8).Select(i => anim.GetFrameForWrappedTime(anim.TotalTime * (i + 0.5f) / 8)));
 			Assert.InRange(Vector3.Distance(FApp.Camera.transform.position, FApp.Listener.transform.position), 0, 0.2f);
 		});
 
@@ -434,6 +455,27 @@ public class GameplayTests
 		FSoundSet once = Set("<Sound Name='Coin1'/>");
 		Picks(once, 1);
 		Assert.Null(once.PlayAtPoint(Vector3.zero));
+	}
+
+	[Fact]
+	public void DataDecimalsReadAlikeInACommaLocale()
+	{
+		CultureInfo saved = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			FSoundPlaybackInfo sound = Set("<Sound Name='Coin1'/>", "Volume='0.5' Pitch='1.5'").PlaybackInfo;
+			FBuff buff = FBuffManager.CreateFromXmlFile("Buffs").GetBuff("Speed");
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<Buff Name='Slow' Duration='2.5'/>");
+			FBuff slow = new FBuff();
+			Assert.True(slow.LoadXml(doc.DocumentElement));
+			Assert.Equal(new[] { 0.5f, 1.5f, 1.5f, 2.5f }, new[] { sound.MaxVolume, sound.MaxPitch, buff.Effects[0].Value, slow.Duration });
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = saved;
+		}
 	}
 
 	[Fact]

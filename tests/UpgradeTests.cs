@@ -7,6 +7,7 @@ public class UpgradeTests
 {
 	const string cUpgrades = "<Upgrades>"
 		+ "<Upgrade Name='Magnet' VisibleName='Magnet' Cost='100' />"
+		+ "<Upgrade Name='Magnet' Cost='1' />"
 		+ "<Upgrade Name='MagnetSilver' Prereq='Magnet' Cost='300' />"
 		+ "<Upgrade Name='MagnetGold' Prereq='MagnetSilver' Cost='5' Currency='Token' />"
 		+ "<Upgrade Name='Secret' Visible='false' />"
@@ -29,6 +30,7 @@ public class UpgradeTests
 		FUpgradeManager manager = Load();
 		FUpgrade magnet = manager.GetUpgrade("Magnet");
 		FUpgrade silver = manager.GetUpgrade("MagnetSilver");
+		Assert.Equal(100, magnet.Cost); // a name given twice keeps its first entry
 		Assert.Same(silver, magnet.Children[0]);
 		Assert.Equal(2, manager.GetUpgrade("MagnetGold").GetUpgradeLevel());
 		Assert.Equal(FPlayerData.Currency.Token, manager.GetUpgrade("MagnetGold").Currency);

@@ -54,7 +54,7 @@ public class FBuff
 			Debug.LogError("Buff without a Name.");
 			return false;
 		}
-		if (!float.TryParse(root.GetAttribute("Duration"), out mDuration) || mDuration <= 0)
+		if (!FParse.TryFloat(root.GetAttribute("Duration"), out mDuration) || mDuration <= 0)
 		{
 			Debug.LogError("Buff '" + mName + "' has no valid Duration.");
 			return false;

@@ -44,7 +44,7 @@ public class FBuffEffect
 			Debug.LogError("Invalid effect type: '" + root.GetAttribute("Type") + "'.");
 			return false;
 		}
-		if (!float.TryParse(root.GetAttribute("Value"), out mValue))
+		if (!FParse.TryFloat(root.GetAttribute("Value"), out mValue))
 		{
 			Debug.LogError("Effect '" + mType + "' has no valid Value.");
 			return false;

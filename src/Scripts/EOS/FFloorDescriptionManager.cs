@@ -66,12 +66,12 @@ public class FFloorDescriptionManager
 	public bool LoadXml(XmlElement root)
 	{
 		bool success = true;
-		if (root.HasAttribute("FloorHeight") && !float.TryParse(root.GetAttribute("FloorHeight"), out mFloorHeight))
+		if (root.HasAttribute("FloorHeight") && !FParse.TryFloat(root.GetAttribute("FloorHeight"), out mFloorHeight))
 		{
 			Debug.LogError("Bad FloorHeight in floors file.");
 			success = false;
 		}
-		if (root.HasAttribute("RoomWidth") && !float.TryParse(root.GetAttribute("RoomWidth"), out mRoomWidth))
+		if (root.HasAttribute("RoomWidth") && !FParse.TryFloat(root.GetAttribute("RoomWidth"), out mRoomWidth))
 		{
 			Debug.LogError("Bad RoomWidth in floors file.");
 			success = false;

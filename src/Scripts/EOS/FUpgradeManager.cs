@@ -594,6 +594,7 @@ public class FUpgradeManager {
 	// Add to our dictionary.
 	if (Upgrades.ContainsKey(up.Name) == true) {
 	  Debug.LogError("Duplicate Upgrade name: " + up.Name);
+	  continue;
 	}
 	Upgrades.Add(up.Name, up);
       }

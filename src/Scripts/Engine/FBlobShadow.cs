@@ -31,6 +31,10 @@ public class FBlobShadow: MonoBehaviour
 		if (!Application.isPlaying)
 		{
 			mMeshFilter = gameObject.GetComponent<MeshFilter>();
+			if (mMeshFilter.sharedMesh != null)
+			{
+				DestroyImmediate(mMeshFilter.sharedMesh);
+			}
 			mMeshFilter.sharedMesh = CreateMesh();
 
 			renderer.sharedMaterial = ShadowMaterial;

@@ -67,7 +67,7 @@ public class FBlobShadowController: MonoBehaviour
 			}
 			else
 			{
-				mTargetNormal *= normalMagnitude;
+				mTargetNormal /= normalMagnitude;
 			}
 
 			if (shadowMirrored != mMirrored)

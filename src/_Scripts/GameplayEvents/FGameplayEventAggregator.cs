@@ -66,6 +66,11 @@ public class FGameplayEventAggregator : MonoBehaviour
 
 	void CheckComplete()
 	{
+		if (!enabled)
+		{
+			return;
+		}
+
 		if (mOriginalCount - mObjects.Count >= CompleteCount)
 		{
 			if (Recipient != null)

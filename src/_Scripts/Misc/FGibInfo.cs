@@ -108,7 +108,7 @@ public class FGibInfo
 		{
 			position += GibCenterOffset;
 			position.z = 1.8f;
-			Gizmos.DrawWireCube(position, new Vector3(GibStartRadiusX, GibStartRadiusY, 0.0f));
+			Gizmos.DrawWireCube(position, new Vector3(GibStartRadiusX * 2.0f, GibStartRadiusY * 2.0f, 0.0f));
 		}
 	}
 }

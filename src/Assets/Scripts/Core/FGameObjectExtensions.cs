@@ -15,10 +15,7 @@ public static class FGameObjectExtensions
 		float time = state.time;
 		state.speed = speed;
 		anim.Play(name);
-		if (!rewind)
-		{
-			state.time = time;
-		}
+		state.time = rewind ? 0 : time;
 	}
 
 	// restarts every particle system in the hierarchy

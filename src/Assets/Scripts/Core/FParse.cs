@@ -9,6 +9,11 @@ public class FParse
 		return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
 	}
 
+	public static bool TryFloat(string text, out float value)
+	{
+		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+	}
+
 	// The root element of an XML TextAsset under Resources, or null (logged) when it is missing or bad.
 	public static XmlElement LoadXmlFile(string filename)
 	{

@@ -4,7 +4,7 @@ using System.Xml;
 
 public class FBuffManager
 {
-    protected Dictionary<string, FBuff> mBuffs;
+    protected Dictionary<string, FBuff> mBuffs = new Dictionary<string, FBuff>();
 
     public FBuffManager()
     {

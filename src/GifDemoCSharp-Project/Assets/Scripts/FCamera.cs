@@ -76,7 +76,6 @@ public class FCamera : MonoBehaviour
 		{
 			FindMinMaxX();
 			CalculateAdjustedFocusOffset();
-			mFirstUpdate = false;
 		}
 		
         if (FApp.HUD != null && FApp.HUD.GameScreen != null && FApp.HUD.GameScreen.Announcement != null)

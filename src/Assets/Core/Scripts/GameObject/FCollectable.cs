@@ -21,7 +21,7 @@ public class FCollectable : MonoBehaviour
 	{
 	}
 	
-	void Start()
+	protected void Start()
 	{
 		FObjectManagerEventHandler objManagerEventHandler = FObjectManager.GetEventHandler (gameObject);
 		objManagerEventHandler.GetObject += new FObjectManagerEventHandler.EventHandler( OnGetObject );

@@ -21,6 +21,8 @@ public class FCollectableTreasureChest : FCollectable
 	{
 		FObjectManagerEventHandler objManagerEventHandler = FObjectManager.GetEventHandler (gameObject);
 		objManagerEventHandler.GetObject += new FObjectManagerEventHandler.EventHandler( this.OnGetObject );
+		objManagerEventHandler.ReleaseObject += new FObjectManagerEventHandler.EventHandler( this.OnReleaseObject );
+		mCollectSoundSet = FApp.SoundManager.GetSoundSet(CollectSoundSetName);
 		
 		mLootTable = FApp.LootTableManager.GetLootTable(LootTableName);
 	}

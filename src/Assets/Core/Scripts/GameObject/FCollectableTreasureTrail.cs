@@ -21,7 +21,7 @@ public class FCollectableTreasureTrail : FCollectable
 	
 	void Start()
 	{
-		Init();
+		base.Start();
     }
 
 	public override void Init()

@@ -20,18 +20,18 @@ public class FSoundPlaybackInfo
     {
         float attrFloat;
 
-        if (float.TryParse(xmlRoot.GetAttribute("Volume"), out attrFloat))
+        if (FParse.TryFloat(xmlRoot.GetAttribute("Volume"), out attrFloat))
         {
             MinVolume = attrFloat;
             MaxVolume = attrFloat;
         }
 
-        if (float.TryParse(xmlRoot.GetAttribute("MinVolume"), out attrFloat))
+        if (FParse.TryFloat(xmlRoot.GetAttribute("MinVolume"), out attrFloat))
         {
             MinVolume = attrFloat;
         }
 
-        if (float.TryParse(xmlRoot.GetAttribute("MaxVolume"), out attrFloat))
+        if (FParse.TryFloat(xmlRoot.GetAttribute("MaxVolume"), out attrFloat))
         {
             MaxVolume = attrFloat;
         }
@@ -41,18 +41,18 @@ public class FSoundPlaybackInfo
             FUtil.Swap(ref MinVolume, ref MaxVolume);
         }
 
-        if (float.TryParse(xmlRoot.GetAttribute("Pitch"), out attrFloat))
+        if (FParse.TryFloat(xmlRoot.GetAttribute("Pitch"), out attrFloat))
         {
             MinPitch = attrFloat;
             MaxPitch = attrFloat;
         }
 
-        if (float.TryParse(xmlRoot.GetAttribute("MinPitch"), out attrFloat))
+        if (FParse.TryFloat(xmlRoot.GetAttribute("MinPitch"), out attrFloat))
         {
             MinPitch = attrFloat;
         }
 
-        if (float.TryParse(xmlRoot.GetAttribute("MaxPitch"), out attrFloat))
+        if (FParse.TryFloat(xmlRoot.GetAttribute("MaxPitch"), out attrFloat))
         {
             MaxPitch = attrFloat;
         }

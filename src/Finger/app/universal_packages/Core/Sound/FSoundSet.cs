@@ -41,7 +41,7 @@ public class FSoundSet
         FUtil.EnumTryParse(xmlRoot.GetAttribute("SelectType"), ref mSelectType);
 
         float selectTime;
-        if (float.TryParse(xmlRoot.GetAttribute("MinTimeBetweenPlays"), out selectTime))
+        if (FParse.TryFloat(xmlRoot.GetAttribute("MinTimeBetweenPlays"), out selectTime))
         {
             MinTimeBetweenPlays = selectTime;
         }
