@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -269,6 +270,37 @@ public class ServiceTests
 			FFacebook.User.ID = null;
 			FFacebook.User.Score = 0;
 			FFacebook.FriendScores.Clear();
+		}
+	}
+
+	// PostHighScore's handler of the scores it asked for, called as the SDK calls it when there is a session
+	static bool PostsHighScore(int score, params Hashtable[] entries)
+	{
+		Type handler = typeof(FFacebook).GetNestedTypes(BindingFlags.NonPublic).Single(t => t.GetField("score") != null);
+		object closure = Activator.CreateInstance(handler);
+		handler.GetField("score").SetValue(closure, score);
+		MethodInfo answer = handler.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Single(m => m.Name.Contains("PostHighScore"));
+		return Game.Run(() => { answer.Invoke(closure, new object[] { null, new Hashtable { { "data", new ArrayList(entries) } } }); Host.Frames(1); }).Contains("POST https://graph.facebook.com/me/scores");
+	}
+
+	[Fact]
+	public void FacebookHighScoreIsPostedOnlyAboveTheUsersOwn()
+	{
+		const string cApp = "YOUR_FACEBOOK_APP_ID";
+		Game.ToMainMenu();
+		FFacebook.User.ID = "u1";
+		try
+		{
+			Assert.True(PostsHighScore(50, Score(cApp, "f1", 75)));
+			Assert.False(PostsHighScore(100, Score(cApp, "u1", 120)));
+			Assert.True(PostsHighScore(150, Score(cApp, "u1", 120)));
+		}
+		finally
+		{
+			FFacebook.User.ID = null;
+			FFacebook.User.Score = 0;
+			FFacebook.FriendScores.Clear();
+			Game.ToMainMenu();
 		}
 	}
 

@@ -175,8 +175,8 @@ public class FFacebook {
                 if(score <= mUser.Score) {
                     return;
                 }
-                PostScore(score);
             }
+            PostScore(score);
         });
     }
     
