@@ -1,11 +1,11 @@
 // Stand-in for the phone's Java side: every call is accepted, printed as "[java] Class.method(args)" and
-// answered with the type's default (a Java object for AndroidJavaObject).
+// answered with the type's default (a Java object for AndroidJavaObject); Dispose has no Java reference to release.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		protected string mClassName;
 
@@ -52,6 +52,10 @@ namespace UnityEngine
 		public T GetStatic<T>(string field)
 		{
 			return Answer<T>(field, new object[0]);
+		}
+
+		public void Dispose()
+		{
 		}
 	}
 

@@ -105,7 +105,7 @@ namespace UnityEngine
 	}
 
 	// Unity's web loader: file:// URLs are read from disk; there is no network here, so other URLs fail.
-	public class WWW
+	public class WWW : IDisposable
 	{
 		protected byte[] mBytes;
 
@@ -144,6 +144,10 @@ namespace UnityEngine
 				}
 				return tex;
 			}
+		}
+
+		public void Dispose()
+		{
 		}
 	}
 }

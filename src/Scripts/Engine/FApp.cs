@@ -556,6 +556,7 @@ public class FApp
 		FileStream file = new FileStream(logName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		StreamReader reader = new StreamReader(file);
 		string text = reader.ReadToEnd();
+		reader.Close();
 
 		return text;
 	}
@@ -575,6 +576,7 @@ public class FApp
 		{
 			StreamReader reader = new StreamReader(UserConfigFilename);
 			FConfig.ProcessString(reader.ReadToEnd());
+			reader.Close();
 		}
 	}
 
@@ -623,7 +625,10 @@ public class FApp
 	{
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		return jo.Call<bool>("IsInternetReachable");
+		bool reachable = jo.Call<bool>("IsInternetReachable");
+		jo.Dispose();
+		jc.Dispose();
+		return reachable;
 	}
 	
 	public static void TrackScreenView(string screenName)

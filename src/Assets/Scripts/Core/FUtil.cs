@@ -595,5 +595,6 @@ public static class FUtil
 		
 		process.Start();
 		process.WaitForExit();
+		process.Close();
 	}
 }

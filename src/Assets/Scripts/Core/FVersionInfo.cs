@@ -23,6 +23,8 @@ public class FVersionInfo
 		AndroidJavaObject activity = cls.GetStatic<AndroidJavaObject>("currentActivity");
 		// call the init
 		activity.Call("UpdateVersion");
+		activity.Dispose();
+		cls.Dispose();
 	}
 	
 	// get the version string to fetch

@@ -413,10 +413,12 @@ public class FFacebook {
         WWW www = new WWW(url);
         yield return(www);
         if(www.error != null) {
+            www.Dispose();
             yield break;
         }
         
         Texture2D texture = www.texture;
+        www.Dispose();
         completionHandler(texture);        
     }
 
