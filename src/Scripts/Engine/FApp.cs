@@ -505,6 +505,7 @@ public class FApp
 		if (mInstance.mLogFile != null)
 		{
 			mInstance.mLogFile.Close();
+			mInstance.mLogFile = null;
 		}
 	}
 

@@ -118,7 +118,7 @@ public class FAudioHelper: MonoBehaviour
 
 	protected IEnumerator WaitThenRelease()
 	{
-		float waitTime = audio.clip.length + 0.1f;
+		float waitTime = audio.clip.length / audio.pitch + 0.1f;
 		yield return new WaitForSeconds(waitTime);
 		Release();
 	}

@@ -132,7 +132,9 @@ public class FFacebook {
 			return;
 		}
 		
-		EnsurePublishPermissions();
+		if(EnsurePublishPermissions()) {
+			ReauthorizationSucceeded();  // publish already granted: run the pending publish action
+		}
 		RefreshLocalPlayerInfo();
 		
 		if(FApp.HUD != null && FApp.HUD.MainMenu != null) {
@@ -448,6 +450,6 @@ public class FFacebook {
             mPendingDialogAction = successAction;
             mPendingDialogFailedAction = failedAction;
             FacebookAndroid.showDialog("feed", parameters);
-        }, ()=>{});
+        }, failedAction);
     }
 }

@@ -66,7 +66,7 @@ internal class FConfig
 			{
 				// string, make sure has a closing '\"'
 				int endIndex;
-				if (data[data.Length - 1] == '\"')
+				if (data.Length > 1 && data[data.Length - 1] == '\"')
 				{
 					endIndex = data.Length-2;
 				}
