@@ -132,7 +132,9 @@ public class FFacebook {
 			return;
 		}
 		
-		EnsurePublishPermissions();
+		if(EnsurePublishPermissions()) {
+			ReauthorizationSucceeded();  // publish already granted: run the pending publish action
+		}
 		RefreshLocalPlayerInfo();
 		
 		if(FApp.HUD != null && FApp.HUD.MainMenu != null) {
@@ -175,8 +177,8 @@ public class FFacebook {
                 if(score <= mUser.Score) {
                     return;
                 }
-                PostScore(score);
             }
+            PostScore(score);
         });
     }
     
@@ -413,10 +415,12 @@ public class FFacebook {
         WWW www = new WWW(url);
         yield return(www);
         if(www.error != null) {
+            www.Dispose();
             yield break;
         }
         
         Texture2D texture = www.texture;
+        www.Dispose();
         completionHandler(texture);        
     }
 
@@ -446,6 +450,6 @@ public class FFacebook {
             mPendingDialogAction = successAction;
             mPendingDialogFailedAction = failedAction;
             FacebookAndroid.showDialog("feed", parameters);
-        }, ()=>{});
+        }, failedAction);
     }
 }
