@@ -470,7 +470,8 @@ public class GameplayTests
 			doc.LoadXml("<Buff Name='Slow' Duration='2.5'/>");
 			FBuff slow = new FBuff();
 			Assert.True(slow.LoadXml(doc.DocumentElement));
-			Assert.Equal(new[] { 0.5f, 1.5f, 1.5f, 2.5f }, new[] { sound.MaxVolume, sound.MaxPitch, buff.Effects[0].Value, slow.Duration });
+			FConfig.ProcessString("GameTimeBetweenAds = 12.5");
+			Assert.Equal(new[] { 0.5f, 1.5f, 1.5f, 2.5f, 12.5f }, new[] { sound.MaxVolume, sound.MaxPitch, buff.Effects[0].Value, slow.Duration, FConfig.GameTimeBetweenAds });
 		}
 		finally
 		{

@@ -77,7 +77,7 @@ internal class FConfig
 				data = data.Substring(1, endIndex);
 				success = Set(name, data);
 			}
-			else if (float.TryParse(data, out tempFloat))
+			else if (FParse.TryFloat(data, out tempFloat))
 			{
 				// we got a float
 				success = Set(name, tempFloat);
