@@ -111,6 +111,8 @@ public class MenuTests
 			Game.Run("key Escape", "frames 2", "key Escape", "frames 2");
 			Assert.True(Hud.MainMenu.FrankFanClub.On && Hud.MainMenu.FrankFanClub.ImageLoaded);
 			Assert.Equal("MainMenu/FrankFanClub/" + FApp.ResolutionMode + "/FrankFanClub01", Hud.MainMenu.FrankFanClub.LastImageName);
+			Game.ToMainMenu();
+			Assert.True(Hud.MainMenu.FrankFanClub.On);
 		});
 	}
 

@@ -157,9 +157,11 @@ public class FMainMenu : FScreen
 		}
 
 		if (this.FrankFanClub != null) {
-			if (FApp.CurrentPlayerData.FrankFanClub && !this.FrankFanClub.ImageLoaded) {
+			if (FApp.CurrentPlayerData.FrankFanClub) {
 				NGUITools.SetActive(this.FrankFanClub.gameObject, true);
-				this.FrankFanClub.LoadRandomImage ();
+				if (!this.FrankFanClub.ImageLoaded) {
+					this.FrankFanClub.LoadRandomImage ();
+				}
 			}
 			else {
 				NGUITools.SetActive(this.FrankFanClub.gameObject, false);
