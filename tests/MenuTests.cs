@@ -78,8 +78,10 @@ public class MenuTests
 			Assert.Contains("CardCount: 2 out of 6", shown);
 			Assert.Equal(1, FApp.StatManager.Stats["CardsBought"].Value);
 			Assert.Equal(1, Prefs.GetInt("SpeedCard", 0));
+			Card("WolfieHowl").Count = 1;
 			shown = Game.Run("press BonusCardScreen ButtonHeroNext", "show BonusCardScreen");
 			Assert.Contains("HeroName: Wolfie", shown);
+			Assert.Contains("CardCount: 3 out of 6", shown);
 			Assert.Contains(Grid + "3/Name: Wolfie's Howl", shown);
 			Assert.Contains("HeroName: Frank", Game.Run("press BonusCardScreen ButtonHeroPrev", "show BonusCardScreen"));
 			Game.Run("press BonusCardScreen ButtonBack");

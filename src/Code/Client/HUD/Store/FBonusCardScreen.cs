@@ -271,6 +271,8 @@ public class FBonusCardScreen : FScreen
 		SyncCurrentTab();
 		
 		SyncHeroData();
+		
+		SyncCardCount();
 	}
 	
 	protected void SyncCurrentTab()
