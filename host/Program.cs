@@ -49,18 +49,34 @@ public static class Host
 			return true;
 		}
 		GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
+		string arg = words.Length > 1 ? words[1] : null;
+		int count;
+		float seconds;
+		object key;
 		switch (words[0])
 		{
 			case "quit":
 				return false;
 			case "frames":
-				Frames(int.Parse(words[1]) - 1);
+				if (!int.TryParse(arg, out count))
+				{
+					goto default;
+				}
+				Frames(count - 1);
 				break;
 			case "wait":
-				Frames(Mathf.CeilToInt(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.FrameTime) - 1);
+				if (!float.TryParse(arg, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out seconds))
+				{
+					goto default;
+				}
+				Frames(Mathf.CeilToInt(seconds / Time.FrameTime) - 1);
 				break;
 			case "key":
-				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+				if (!Enum.TryParse(typeof(KeyCode), arg, out key))
+				{
+					goto default;
+				}
+				Input.PressKey((KeyCode)key);
 				break;
 			case "show":
 				Show(words.Length > 1 ? target : null, words.Length > 1);
@@ -92,12 +108,22 @@ public static class Host
 		}
 		else if (command == "slide")
 		{
-			target.GetComponent<UISlider>().sliderValue = float.Parse(rest, CultureInfo.InvariantCulture);
+			float value;
+			if (target.GetComponent<UISlider>() == null || !float.TryParse(rest, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
+			{
+				Console.WriteLine("No slider on '" + target.name + "', or VALUE is no number.");
+				return;
+			}
+			target.GetComponent<UISlider>().sliderValue = value;
 			UIEventListener listener = target.GetComponent<UIEventListener>();
 			if (listener != null && listener.onPress != null)
 			{
 				listener.onPress(target, false);
 			}
+		}
+		else if (target.GetComponent<UILabel>() == null)
+		{
+			Console.WriteLine("No label on '" + target.name + "'.");
 		}
 		else
 		{

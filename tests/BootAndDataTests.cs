@@ -78,6 +78,16 @@ public class BootAndDataTests
 	}
 
 	[Fact]
+	public void HostReportsBadCommandsAndGoesOn()
+	{
+		Game.ToMainMenu();
+		string said = Game.Run("frames", "wait x", "key Nope", "slide MainMenu 0.5", "type MainMenu hi");
+		Assert.Equal(3, Regex.Matches(said, "Commands: ").Count);
+		Assert.Contains("No slider on 'MainMenu'", said);
+		Assert.Contains("No label on 'MainMenu'", said);
+	}
+
+	[Fact]
 	public void LogLinesReachTheLogFileAndUserConfigIsReadAgain()
 	{
 		Game.ToMainMenu();
