@@ -119,6 +119,7 @@ public class FOkPanel : MonoBehaviour
 
         OkRecipient = okRecip;
         OkRecipientMethod = okRecipMethod;
+        CancelRecipient = null;
     }
     public void TurnOnYesNo(string title, string text, GameObject okRecip, string okRecipMethod, GameObject cancelRecip, string cancelRecipMethod)
     {
@@ -140,6 +141,10 @@ public class FOkPanel : MonoBehaviour
         if (Dialog != null)
         {
             Dialog.TurnOff("DialogFadeOutFinish", gameObject);
+        }
+        else
+        {
+            DialogFadeOutFinish();
         }
 
         if (ScreenFade != null)

@@ -85,6 +85,10 @@ public class FWaitPanel : MonoBehaviour
 		{
 			Dialog.TurnOff("DialogFadeOutFinish", gameObject);
 		}
+		else
+		{
+			DialogFadeOutFinish();
+		}
 		
 		if (ScreenFade != null)
 		{
@@ -145,6 +149,10 @@ public class FWaitPanel : MonoBehaviour
 					return;
 				}
 			}
+		}
+		else
+		{
+			mMode = success ? Modes.Success : Modes.Failure;
 		}
 		
 		if (OkButton != null)
