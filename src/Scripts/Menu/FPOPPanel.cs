@@ -26,7 +26,7 @@ public class FPOPPanel : MonoBehaviour
         get { return gameObject.activeInHierarchy; }
     }
 
-    void Start()
+    void Awake()
     {
         mPack = null;
     }
@@ -174,6 +174,7 @@ public class FPOPPanel : MonoBehaviour
 		
 		Recipient = recip;
 		RecipientBuyMethod = buyMethod;
+		RecipientStoreMethod = null;
 		RecipientCancelMethod = cancelMethod;
 	}
 
