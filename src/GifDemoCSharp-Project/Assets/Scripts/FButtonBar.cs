@@ -211,7 +211,7 @@ public class FButtonBar : FPanel
             if (DeathStats != null)
                 NGUITools.SetActive(DeathStats, false);
 
-            if (NukeProgressText != null && NukeProgressObject != null)
+            if (NukeProgressText != null && NukeProgressObject != null && FApp.Hero != null)
             {
                 if (FApp.Hero.NukeCharges > 0)
                 {
@@ -392,7 +392,7 @@ public class FButtonBar : FPanel
 
 	protected void SyncDeathStats()
 	{
-		if (DeathStats == null || DeathStatFloor == null || DeathStatCoins == null || DeathStatDistance == null || FApp.Hero == null)
+		if (DeathStats == null || DeathStatFloor == null || DeathStatCoins == null || DeathStatDistance == null || DeathStatTime == null || FApp.Hero == null || FApp.World == null)
 			return;
 
 		NGUITools.SetActive(DeathStats, true);
