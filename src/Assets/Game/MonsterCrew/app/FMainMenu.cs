@@ -85,6 +85,7 @@ public class FMainMenu : FScreen
 	{
 		AndroidJavaClass jo = new AndroidJavaClass("com.dordelin.monstercrew.MonsterCrewApplication");			
 		jo.CallStatic("GoToBackground");
+		jo.Dispose();
 	}
 
 	public void ButtonClearData ()

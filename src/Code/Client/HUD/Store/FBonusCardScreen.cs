@@ -361,7 +361,7 @@ public class FBonusCardScreen : FScreen
 			
 			cardsUsed++;
 			
-			if (cardsUsed >= mBonusGridItems.Count)
+			if (cardsUsed >= mBonusGridItems.Count && upgradeIndex < mTemp.Count - 1)
 			{
 				Debug.LogError("Bonus Screen Grid does not have enough items to show all upgrades; add more.");
 				break;
