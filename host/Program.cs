@@ -65,7 +65,7 @@ public static class Host
 				Frames(count - 1);
 				break;
 			case "wait":
-				if (!float.TryParse(arg, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out seconds))
+				if (!FParse.TryFloat(arg, out seconds))
 				{
 					goto default;
 				}
@@ -109,7 +109,7 @@ public static class Host
 		else if (command == "slide")
 		{
 			float value;
-			if (target.GetComponent<UISlider>() == null || !float.TryParse(rest, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
+			if (target.GetComponent<UISlider>() == null || !FParse.TryFloat(rest, out value))
 			{
 				Console.WriteLine("No slider on '" + target.name + "', or VALUE is no number.");
 				return;
