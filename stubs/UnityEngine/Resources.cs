@@ -104,7 +104,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return mBytes; } }
 	}
 
-	// Unity's web loader: file:// URLs are read from disk; there is no network here, so other URLs fail.
+	// Unity's web loader: file:// URLs are read from disk; there is no network here, so other URLs fail. Dispose has nothing to release.
 	public class WWW : IDisposable
 	{
 		protected byte[] mBytes;
