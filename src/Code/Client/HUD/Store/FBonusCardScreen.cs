@@ -56,7 +56,7 @@ public class FBonusCardScreen : FScreen
 		
 		FindGridItems();
 		
-		mTemp = new List<string>();
+		mUpgradeNames = new List<string>();
 
 		mClippingSet = false;
 
@@ -334,34 +334,34 @@ public class FBonusCardScreen : FScreen
 		
 		SetTab(TabModes.Card);
 		
-		mTemp.Clear();
-		FApp.UpgradeManager.GetBonusScreenUpgrades(hero.ID, mTemp);
+		mUpgradeNames.Clear();
+		FApp.UpgradeManager.GetBonusScreenUpgrades(hero.ID, mUpgradeNames);
 		
 		int cardsUsed = 0;
-		for (int upgradeIndex = 0; upgradeIndex < mTemp.Count; upgradeIndex++)
+		for (int upgradeIndex = 0; upgradeIndex < mUpgradeNames.Count; upgradeIndex++)
 		{
-			FUpgrade u = FApp.UpgradeManager.GetUpgrade(mTemp[upgradeIndex]);
+			FUpgrade u = FApp.UpgradeManager.GetUpgrade(mUpgradeNames[upgradeIndex]);
 			if (u == null)
 			{
 				continue;
 			}
 			
-			FBonusGridItem o = mBonusGridItems[cardsUsed];
-			if (o == null)
+			FBonusGridItem item = mBonusGridItems[cardsUsed];
+			if (item == null)
 			{
 				continue;
 			}
 			
-			if (o.gameObject.activeInHierarchy == false)
+			if (item.gameObject.activeInHierarchy == false)
 			{
-				NGUITools.SetActive(o.gameObject, true);
+				NGUITools.SetActive(item.gameObject, true);
 			}
 			
-			o.SyncBonus(u, true);
+			item.SyncBonus(u, true);
 			
 			cardsUsed++;
 			
-			if (cardsUsed >= mBonusGridItems.Count && upgradeIndex < mTemp.Count - 1)
+			if (cardsUsed >= mBonusGridItems.Count && upgradeIndex < mUpgradeNames.Count - 1)
 			{
 				Debug.LogError("Bonus Screen Grid does not have enough items to show all upgrades; add more.");
 				break;
@@ -379,18 +379,18 @@ public class FBonusCardScreen : FScreen
 					continue;
 				}
 				
-				FBonusGridItem o = mBonusGridItems[cardsUsed];
-				if (o == null)
+				FBonusGridItem item = mBonusGridItems[cardsUsed];
+				if (item == null)
 				{
 					continue;
 				}
 				
-				if (o.gameObject.activeSelf == false)
+				if (item.gameObject.activeSelf == false)
 				{
-					NGUITools.SetActive(o.gameObject, true);
+					NGUITools.SetActive(item.gameObject, true);
 				}
 				
-				o.SyncIAPPack(p, true);
+				item.SyncIAPPack(p, true);
 				cardsUsed++;
 				
 				if (cardsUsed >= mBonusGridItems.Count)
@@ -430,18 +430,18 @@ public class FBonusCardScreen : FScreen
 				continue;
 			}
 			
-			FBonusGridItem o = mBonusGridItems[cardsUsed];
-			if (o == null)
+			FBonusGridItem item = mBonusGridItems[cardsUsed];
+			if (item == null)
 			{
 				continue;
 			}
 			
-			if (o.gameObject.activeSelf == false)
+			if (item.gameObject.activeSelf == false)
 			{
-				NGUITools.SetActive(o.gameObject, true);
+				NGUITools.SetActive(item.gameObject, true);
 			}
 			
-			o.SyncIAPPack(p, true);
+			item.SyncIAPPack(p, true);
 			cardsUsed++;
 			
 			if (cardsUsed >= mBonusGridItems.Count)
@@ -474,24 +474,24 @@ public class FBonusCardScreen : FScreen
 			return;
 		}
 		
-		for (int upgradeIndex = 0; upgradeIndex < mBonusGridItems.Count; upgradeIndex++)
+		for (int cardIndex = 0; cardIndex < mBonusGridItems.Count; cardIndex++)
 		{
-			if (mBonusGridItems[upgradeIndex].gameObject == null)
+			if (mBonusGridItems[cardIndex].gameObject == null)
 			{
 				continue;
 			}
 			
-			if (mBonusGridItems[upgradeIndex].gameObject.activeSelf == false)
+			if (mBonusGridItems[cardIndex].gameObject.activeSelf == false)
 			{
 				continue;
 			}
 			
-			if (mBonusGridItems[upgradeIndex].IAPPack == null)
+			if (mBonusGridItems[cardIndex].IAPPack == null)
 			{
 				continue;
 			}
 			
-			mBonusGridItems[upgradeIndex].SyncIAPPack(mBonusGridItems[upgradeIndex].IAPPack, true);
+			mBonusGridItems[cardIndex].SyncIAPPack(mBonusGridItems[cardIndex].IAPPack, true);
 		}
 		
 		SyncCoins(false);
@@ -839,7 +839,7 @@ public class FBonusCardScreen : FScreen
 		BonusPopup.TurnOff();
 	}
 	
-    public void ClearSpinnerForPack(FIAPPack pack, string showErrorMessage = null)
+    public void ClearSpinnerForPack(FIAPPack pack, string errorMessage = null)
 	{
         if (pack == null) 
 		{
@@ -858,9 +858,9 @@ public class FBonusCardScreen : FScreen
         
 		BonusPopup.TurnOffSpinner();
 		
-        if (showErrorMessage != null) 
+        if (errorMessage != null) 
 		{
-			FApp.HUD.TurnOnOkPanel("Purchase", showErrorMessage);
+			FApp.HUD.TurnOnOkPanel("Purchase", errorMessage);
         }
 	}
 	#endregion
@@ -869,7 +869,7 @@ public class FBonusCardScreen : FScreen
 	protected FUpgrade mPopupUpgrade;
 	protected FIAPPack mPopupIAPPack;
 	
-	protected List<string> mTemp;
+	protected List<string> mUpgradeNames;
 	
 	protected bool mDoElevatorReshuffle = false;
 	protected bool mClippingSet = false;
