@@ -103,7 +103,7 @@ public class FButtonBar : FPanel
 		}	
 		else if (Mode == Modes.Death)
 		{
-			FinishGame2();
+			FinishGame();
 			FApp.SoundManager.PlaySoundSet("UI_InfoMenu_MainMenu");
 			FApp.HUD.GameScreen.ButtonMainMenu();
 		}
@@ -121,7 +121,7 @@ public class FButtonBar : FPanel
         }
         else if (Mode == Modes.Death)
         {
-            FinishGame2();
+            FinishGame();
             FApp.SoundManager.PlaySoundSet("UI_InfoMenu_Resume");
             FApp.HUD.GameScreen.ButtonRetryLevel();
             FApp.StatManager.Event(null, FStat.StatAction.GameStart, 1);
@@ -362,7 +362,7 @@ public class FButtonBar : FPanel
 		}
 	}
 
-    public void FinishGame2()
+    public void FinishGame()
     {
         if (Mode == Modes.Death && FApp.World != null)
         {

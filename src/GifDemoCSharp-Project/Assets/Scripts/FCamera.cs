@@ -39,7 +39,7 @@ public class FCamera : MonoBehaviour
 	
 	protected bool mFirstUpdate = false;
 	
-	protected Vector3 mScratchPoint1;
+	protected Vector3 mScratchPoint;
 	
 	protected Vector3 mDesiredPosition;
 	
@@ -117,7 +117,7 @@ public class FCamera : MonoBehaviour
 	{
 		float smallScreenRatio = 4.0f / 3.0f;
 		float largeScreenRatio = 1.775f;
-		float currentScreenRatio = (float)Screen.width / (float)Screen.height;
+		float currentScreenRatio = (float)Screen.width / Screen.height;
 		float ratioRatio = (currentScreenRatio - smallScreenRatio) / (largeScreenRatio - smallScreenRatio);
 		float diffFocusOffsetX = FocusOffsetWide.x - FocusOffset.x;
 		AdjustedFocusOffsetX = diffFocusOffsetX * ratioRatio + FocusOffset.x;
@@ -239,7 +239,7 @@ public class FCamera : MonoBehaviour
 
                 if (floorId >= 0)
                 {
-                    FFloor floor = (FFloor)FApp.World.Floors[floorId];
+                    FFloor floor = FApp.World.Floors[floorId];
 					
 					mDesiredPosition.y = floor.Elevation;
 					mDesiredPosition.y += FocusOffset.y;
@@ -265,13 +265,13 @@ public class FCamera : MonoBehaviour
 
 		float deltaTime = Time.deltaTime;
 		
-		mScratchPoint1 = Vector3.SmoothDamp(transform.position, FApp.HUD.GameScreen.Announcement.CameraPosition, 
+		mScratchPoint = Vector3.SmoothDamp(transform.position, FApp.HUD.GameScreen.Announcement.CameraPosition, 
 		                                    ref mSmoothDampVelocity, FApp.HUD.GameScreen.Announcement.PositionDamping, Mathf.Infinity, deltaTime);
-		if (mScratchPoint1.x < mMinimumX)
-			mScratchPoint1.x = mMinimumX;
-		else if (mScratchPoint1.x > mMaximumX)
-			mScratchPoint1.x = mMaximumX;
-		transform.position = mScratchPoint1;
+		if (mScratchPoint.x < mMinimumX)
+			mScratchPoint.x = mMinimumX;
+		else if (mScratchPoint.x > mMaximumX)
+			mScratchPoint.x = mMaximumX;
+		transform.position = mScratchPoint;
 		
 		float newOrtho = Mathf.SmoothDamp(Camera.mainCamera.orthographicSize, FApp.HUD.GameScreen.Announcement.OrthoSize, 
 		                                  ref mSmoothOrthoVelocity, FApp.HUD.GameScreen.Announcement.OrthoDamping, Mathf.Infinity, deltaTime);

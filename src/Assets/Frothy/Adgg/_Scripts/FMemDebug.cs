@@ -12,9 +12,7 @@ public class FMemDebug
 
 	public static uint GetMemUsage ()
 	{
-		uint ret = 0;
-
-		return ret;
+		return 0;
 	}
 
 	public static void SimMemoryWarning ()
