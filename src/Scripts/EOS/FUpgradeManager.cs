@@ -322,9 +322,9 @@ public class FUpgrade {
     }
 
     // Pick up initial Prerequisite entries.  We'll parse them all out in a post process.
-    string prereqNames = root.GetAttribute("Prereq");
-    if ((prereqNames != null) && (prereqNames.Length > 0)) {
-      mPrereqNames.Add(prereqNames);
+    string prereqName = root.GetAttribute("Prereq");
+    if ((prereqName != null) && (prereqName.Length > 0)) {
+      mPrereqNames.Add(prereqName);
     }
 
     // Pick up optional sortkey entry.
@@ -348,11 +348,11 @@ public class FUpgrade {
 		continue;
       }
       else if (node.Name == "Prereq") {
-		prereqNames = ParsePrereqNode(node as XmlElement);
+		prereqName = ParsePrereqNode(node as XmlElement);
 	
 		// Add this prereq to our list.
-		if ((prereqNames != null) && (prereqNames.Length > 0)) { 
-		  mPrereqNames.Add(prereqNames);
+		if ((prereqName != null) && (prereqName.Length > 0)) { 
+		  mPrereqNames.Add(prereqName);
 		}
       }
 
@@ -384,13 +384,11 @@ public class FUpgrade {
   }
   
   private string ParsePrereqNode(XmlElement root) {
-    string name = root.GetAttribute("Name");
-    return name;
+    return root.GetAttribute("Name");
   }
 
   private string ParseHeroNode(XmlElement root) {
-    string name = root.GetAttribute("Name");
-    return name;
+    return root.GetAttribute("Name");
   }
 
   // Link up our prerequisites.
@@ -797,8 +795,8 @@ public class FUpgradeManager {
   }
 
   // Determines the number of upgrades that are visible AND where count > 0;
-  public void GetNumberUpgrades(int heroID, out int hasUpgrades, out int totalUpgrades) {
-    hasUpgrades = 0;
+  public void GetNumberUpgrades(int heroID, out int ownedUpgrades, out int totalUpgrades) {
+    ownedUpgrades = 0;
     totalUpgrades = 0;
     foreach (KeyValuePair<string,FUpgrade> kvp in Upgrades) {
       if (kvp.Value.ValidForHero(heroID) == false) {
@@ -816,7 +814,7 @@ public class FUpgradeManager {
       totalUpgrades++;
 
       if (kvp.Value.Count > 0) {
-	hasUpgrades++;
+	ownedUpgrades++;
       }
     }
   }

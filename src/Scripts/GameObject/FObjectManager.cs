@@ -110,13 +110,13 @@ public class FObjectManager : MonoBehaviour
 			return null;
 		}
         fc.AutoMagnetMode = true;
-		FParabolicMotion fmm = clone.GetComponent<FParabolicMotion>();
-        if (fmm == null)
+		FParabolicMotion motion = clone.GetComponent<FParabolicMotion>();
+        if (motion == null)
         {
-		    fmm = clone.AddComponent<FParabolicMotion>();
+		    motion = clone.AddComponent<FParabolicMotion>();
         }
-        fmm.DestroyWhenDone = false;
-        fmm.InitOnStart = false;
+        motion.DestroyWhenDone = false;
+        motion.InitOnStart = false;
 
 		if (clone.rigidbody != null)
 		{
