@@ -87,7 +87,7 @@ public class FGameplayEventAggregator : MonoBehaviour
 		}
 		else if (CompleteCount > 0)
 		{
-			mProgress = (float)(mOriginalCount - mObjects.Count) / (float)CompleteCount;
+			mProgress = (float)(mOriginalCount - mObjects.Count) / CompleteCount;
 		}
 	}
 

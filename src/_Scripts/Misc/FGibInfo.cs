@@ -65,8 +65,8 @@ public class FGibInfo
 				prefab = GibPrefabs[index];
 				break;
 			case Mode.InOrder:
-				int i2 = i % GibPrefabs.Count;
-				prefab = GibPrefabs[i2];
+				int orderIndex = i % GibPrefabs.Count;
+				prefab = GibPrefabs[orderIndex];
 				break;
 			}
 
@@ -89,16 +89,16 @@ public class FGibInfo
 		float force = FApp.Random.RangeFloat(GibForceMin, GibForceMax);
 		foreach (GameObject prefab in selectedGibs)
 		{
-			Vector3 position2 = position;
+			Vector3 gibPosition = position;
 			if (prefab.rigidbody != null || !ForceNonRigidBodyToCenter)
 			{
-				position2 += new Vector3(
+				gibPosition += new Vector3(
 					FApp.Random.RangeFloat(-GibStartRadiusX, GibStartRadiusX),
 					FApp.Random.RangeFloat(-GibStartRadiusY, GibStartRadiusY),
 					0.0f);
 			}
 
-			FGibManager.Spawn(prefab, position2, position, force, GibExplosionRadius, GibForceUpwardsOffset);
+			FGibManager.Spawn(prefab, gibPosition, position, force, GibExplosionRadius, GibForceUpwardsOffset);
 		}
 	}
 

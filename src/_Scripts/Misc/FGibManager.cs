@@ -83,8 +83,8 @@ public class FGibManager : MonoBehaviour
 	public void Update()
 	{
 		{
-			int num = Mathf.Min(SpawnList.Count, MaxSpawnsPerFrame - SpawnsThisFrame);
-			for (int i = 0; i < num; ++i)
+			int spawnCount = Mathf.Min(SpawnList.Count, MaxSpawnsPerFrame - SpawnsThisFrame);
+			for (int i = 0; i < spawnCount; ++i)
 			{
 				LinkedListNode<FGibSpawnEntry> node = SpawnList.First;
 				node.Value.Spawn();

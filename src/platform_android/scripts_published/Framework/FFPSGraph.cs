@@ -30,8 +30,7 @@ public class FFPSGraph : MonoBehaviour {
 		float delta = Time.realtimeSinceStartup - mLastTime;
 		mLastTime = Time.realtimeSinceStartup;
 		
-		float fps = delta;
-		mFrameTimes.Put(fps);
+		mFrameTimes.Put(delta);
 		
 		// update the graph
 		float max = 0;
