@@ -98,11 +98,11 @@ public class FFacebook {
 		
 		mLoggingIn = true;
 		
-		string[] playPermissions = { "email" };
+		string[] readPermissions = { "email" };
 		if(inBackground == false) {
 			ShowWaitPanel();
 		}
-		FacebookAndroid.loginWithReadPermissions(playPermissions);
+		FacebookAndroid.loginWithReadPermissions(readPermissions);
 	}
 	
 	public static void ShowWaitPanel() {
@@ -299,8 +299,8 @@ public class FFacebook {
 	}
     	
     public static void PerformPublishActionWhenReady(System.Action action, System.Action failedAction = null) {
-        bool readyForLease = EnsurePublishPermissions();
-        if (readyForLease) {
+        bool hasPublishPermissions = EnsurePublishPermissions();
+        if (hasPublishPermissions) {
             if(action != null) {
                 action();
             }

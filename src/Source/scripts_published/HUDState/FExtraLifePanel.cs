@@ -191,15 +191,15 @@ public class FExtraLifePanel : FPanel {
 			return;
 		}
 		
-		int num = FApp.UpgradeManager.GetNumberAffordableUpgrades(FApp.CurrentPlayerData.HeroDefinition.ID);
-		if(num <= 0) {
+		int count = FApp.UpgradeManager.GetNumberAffordableUpgrades(FApp.CurrentPlayerData.HeroDefinition.ID);
+		if(count <= 0) {
 			NGUITools.SetActive(StoreNotif, false);
 		} else {
 			NGUITools.SetActive(StoreNotif, true);
-			if(num > 9) {
+			if(count > 9) {
 				StoreNotifText.text = "9+";
 			} else {
-				StoreNotifText.text = num.ToString();
+				StoreNotifText.text = count.ToString();
 			}
 		}
 	}

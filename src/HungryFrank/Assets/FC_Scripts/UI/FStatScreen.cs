@@ -235,12 +235,12 @@ public class FStatScreen : FScreen
 		this.SetTab(Modes.Scores);
 		int cnt = 0;
 
-		List<FScoreEntry> local = new List<FScoreEntry>();
+		List<FScoreEntry> scores = new List<FScoreEntry>();
 		if (FFacebook.IsLoggedIn() && FFacebook.FriendScores != null)
 		{
 			foreach (FFacebookFriend friend in FFacebook.FriendScores)
 			{
-				local.Add(new FScoreEntry(friend.Name, friend.Score, FScoreEntryTypes.Facebook, friend.ProfileImage));
+				scores.Add(new FScoreEntry(friend.Name, friend.Score, FScoreEntryTypes.Facebook, friend.ProfileImage));
 			}
 		}
 		else
@@ -262,13 +262,13 @@ public class FStatScreen : FScreen
 
 		foreach (FScoreEntry entry in FLeaderboardManager.Scores)
 		{
-			local.Add(entry);
+			scores.Add(entry);
 		}
 
 		// sort and show top scores
-		local = local.OrderByDescending(o => o.Score).ToList<FScoreEntry>();
+		scores = scores.OrderByDescending(o => o.Score).ToList<FScoreEntry>();
 
-		for (int i = 0; i < local.Count && cnt < this.NumberStatGridItemsToAllocate; cnt++, i++)
+		for (int i = 0; i < scores.Count && cnt < this.NumberStatGridItemsToAllocate; cnt++, i++)
 		{
 			FStatScreenEntry entry = mStats[cnt];
 			if (entry != null)
@@ -278,10 +278,10 @@ public class FStatScreen : FScreen
 					NGUITools.SetActive(entry.gameObject, true);
 				}
 
-				entry.SetData(local[i]);
+				entry.SetData(scores[i]);
 
 				// set name so we can sort properly
-				entry.name = (1000000000 - local[i].Score).ToString("D10");
+				entry.name = (1000000000 - scores[i].Score).ToString("D10");
 			}
 		}
 
