@@ -79,14 +79,14 @@ public static class Host
 				Input.PressKey((KeyCode)key);
 				break;
 			case "show":
-				Show(words.Length > 1 ? target : null, words.Length > 1);
+				Show(target, words.Length > 1);
 				return true;
 			case "press":
 			case "slide":
 			case "type":
 				if (target == null)
 				{
-					Console.WriteLine("No active object '" + (words.Length > 1 ? words[1] : string.Empty) + "'.");
+					Console.WriteLine("No active object '" + arg + "'.");
 					return true;
 				}
 				Act(words[0], target, words.Length > 2 ? words[2] : string.Empty);

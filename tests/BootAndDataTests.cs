@@ -91,9 +91,9 @@ public class BootAndDataTests
 	public void LogLinesReachTheLogFileAndUserConfigIsReadAgain()
 	{
 		Game.ToMainMenu();
-		Assert.Contains("t4: to both", Game.Run(() => FApp.Log("t4: to both", true)));
-		FApp.Log("t4: to the file");
-		Assert.Contains("t4: to both\nt4: to the file\n", FApp.ReadLog());
+		Assert.Contains("test: to both", Game.Run(() => FApp.Log("test: to both", true)));
+		FApp.Log("test: to the file");
+		Assert.Contains("test: to both\ntest: to the file\n", FApp.ReadLog());
 
 		File.WriteAllText(FApp.UserConfigFilename, "NumSessionsBeforeRatingRequest = 9\n");
 		FApp.ConfigSaved();
@@ -146,7 +146,7 @@ public class BootAndDataTests
 		Assert.True(manager.LoadXml(doc.DocumentElement));
 		FLootTable table = manager.GetLootTable("T");
 		Game.ToMainMenu();
-		FWorld world = new GameObject("t4World").AddComponent<FWorld>();
+		FWorld world = new GameObject("LootWorld").AddComponent<FWorld>();
 		try
 		{
 			world.FloorBeingGenerated = 1;

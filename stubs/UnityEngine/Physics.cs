@@ -184,11 +184,11 @@ namespace UnityEngine
 			}
 		}
 
-		static void Send(string message, Collider trigger, Collider other)
+		static void Send(string message, Collider receiver, Collider other)
 		{
-			if (!trigger.mDestroyed && !other.mDestroyed && trigger.gameObject.activeInHierarchy)
+			if (!receiver.mDestroyed && !other.mDestroyed && receiver.gameObject.activeInHierarchy)
 			{
-				trigger.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+				receiver.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

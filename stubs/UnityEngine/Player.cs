@@ -269,10 +269,10 @@ namespace UnityEngine
 
 		internal static void Deactivated(GameObject go)
 		{
-			bool self = go.mActiveSelf;
+			bool wasActiveSelf = go.mActiveSelf;
 			go.mActiveSelf = true;
 			List<Component> list = Subtree(go);
-			go.mActiveSelf = self;
+			go.mActiveSelf = wasActiveSelf;
 			foreach (Component c in list)
 			{
 				Behaviour b = c as Behaviour;
